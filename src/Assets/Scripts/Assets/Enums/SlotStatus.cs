@@ -1,0 +1,8 @@
+using UnityEngine;
+[System.Serializable]
+public enum SlotStatus
+{
+	NOT_IN_USE,
+	PRIMARY,
+	SECONDARY
+}

@@ -1,0 +1,11 @@
+using UnityEngine;
+
+public enum SlotType{
+	BALLISTIC,
+	ENERGY,
+    MISSILE,
+    OMNI,
+    MISSILE_SWARM,
+    MISSILE_HOMING,
+    DIRECT,
+}

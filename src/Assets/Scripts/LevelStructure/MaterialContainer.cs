@@ -1,0 +1,17 @@
+using UnityEngine;
+
+public class MaterialContainer : MonoBehaviour 
+{
+	public Material m_material;
+
+	void Start () 
+	{
+		
+	}
+
+	void Update () 
+	{
+		
+	}
+
+}
