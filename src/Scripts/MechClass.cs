@@ -210,24 +210,16 @@ public class WeaponSlot //A weapon slot with it's current slot and the weapon it
         return newSlot;
     }
 }
-public enum SlotStatus
-{
-    e_STATUS_OPEN=1,
-    e_STATUS_OCCUPIED= e_STATUS_OPEN<<1,
-    e_STATUS_CLOSED= e_STATUS_OPEN<<2,
-}
-public enum SlotType
-{
-    e_TYPE_EMPTY=1, //Cannot be occupied
-    e_TYPE_PHYSICAL=e_TYPE_EMPTY<<1,
-    e_TYPE_MISSILE=e_TYPE_PHYSICAL<<1,
-    e_TYPE_ENERGY=e_TYPE_MISSILE<<1
-}
 public enum SlotLocation
 {
       e_LOCATION_LEFT=1,
       e_LOCATION_RIGHT=e_LOCATION_LEFT<<1,
       e_LOCATION_UP=e_LOCATION_LEFT<<2,
       e_LOCATION_DOWN=e_LOCATION_LEFT<<3,
-      e_LOCATION_MID=e_LOCATION_LEFT|e_LOCATION_RIGHT|e_LOCATION_UP|e_LOCATION_DOWN
+      e_LOCATION_MID=e_LOCATION_LEFT|e_LOCATION_RIGHT|e_LOCATION_UP|e_LOCATION_DOWN,
+      RIGHT_ARM=0,
+      LEFT_ARM=1,
+      HEAD=2,
+      LEFT_LEG=3,
+      TORSO=4
 }

@@ -57,7 +57,7 @@ public class MechStatsBattle : MonoBehaviour
         Tile st = new Tile( t.X - t.X / 4 * 4, t.Y - t.Y / 4 * 4 );
 
         MapPart mp = ldd.GetMapPartByTile( t );
-        MapStyle sty = mp.Script;
+        GridScript sty = mp.Script;
         sty.HighlightTile( check, st, color );
 
     }

@@ -242,7 +242,7 @@ public class LobbyGUI : MonoBehaviour
         int weaponBV = 0;
 
         // Check if the weapon slot type is a primary weapon
-        if(mechArray[mechIndex].m_classInfo.m_weaponsSlots[weaponIndex].m_slotStatus == Weapon_Slot_Status.PRIMARY)
+        if(mechArray[mechIndex].m_classInfo.m_weaponsSlots[weaponIndex].m_slotStatus == (int)SlotStatus.PRIMARY)
         {
             // Darw elements for choosing a primary weapon
             GUI.Box(new Rect(menuCenterX - Screen.width/8, 70, Screen.width/4, Screen.height - 80), "Primary weapons");
@@ -311,7 +311,7 @@ public class LobbyGUI : MonoBehaviour
 
         for(int i = 0; i < mechArray[mechIndex].m_classInfo.m_weaponsSlots.Length; i++)
         {
-            if(mechArray[mechIndex].m_classInfo.m_weaponsSlots[i].m_slotStatus != Weapon_Slot_Status.INIT_EMPTY)
+            if(mechArray[mechIndex].m_classInfo.m_weaponsSlots[i].m_slotStatus != (int)SlotStatus.NOT_IN_USE)
             {
                 String weaponName = String.Empty;
 
@@ -443,7 +443,7 @@ public class LobbyGUI : MonoBehaviour
 
                 for(int j = 0; j < mechs[i].m_classInfo.m_weaponsSlots.Length; j++)
                 {
-					if(mechs[i].m_classInfo.m_weaponsSlots[j].m_slotStatus != Weapon_Slot_Status.INIT_EMPTY &&
+					if(mechs[i].m_classInfo.m_weaponsSlots[j].m_slotStatus != (int)SlotStatus.NOT_IN_USE &&
                        mechs[i].m_classInfo.m_weaponsSlots[j].m_weapon.m_name.Length >= 0 &
                        mechs[i].m_classInfo.m_weaponsSlots[j].m_weapon.m_name != String.Empty)
                     {

@@ -8,4 +8,5 @@ public enum SlotType{
     MISSILE_SWARM,
     MISSILE_HOMING,
     DIRECT,
+    LASER,
 }
