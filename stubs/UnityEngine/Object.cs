@@ -129,6 +129,10 @@ namespace UnityEngine
             foreach (RequireComponent req in type.GetCustomAttributes(typeof(RequireComponent), true))
                 if (GetComponent(req.m_Type0) == null) AddComponent(req.m_Type0);
             Component c = (Component)Activator.CreateInstance(type, true);
+            // As Unity's serializer does, a script's public fields of [Serializable] classes are never null.
+            foreach (FieldInfo f in type.GetFields(BindingFlags.Instance | BindingFlags.Public))
+                if (f.GetValue(c) == null && f.FieldType.IsClass && Attribute.IsDefined(f.FieldType, typeof(SerializableAttribute)) && !f.FieldType.IsArray && f.FieldType != typeof(string))
+                    f.SetValue(c, System.Runtime.CompilerServices.RuntimeHelpers.GetUninitializedObject(f.FieldType));
             Attach(c);
             if (c is MonoBehaviour) Runtime.Awake((MonoBehaviour)c);
             return c;
