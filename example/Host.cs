@@ -61,6 +61,7 @@ public class Host
                 }
                 Run("down");
                 Run("up");
+                Frames(1);
                 break;
             case "key":
                 KeyCode key;

@@ -40,6 +40,7 @@ public class LobbyGUI : MonoBehaviour
         {
             m_player1Mechs[i] = new MechStatsMenuClass();
             m_player1Mechs[i].m_class = 1;
+            m_player1Mechs[i].m_configName = "Model 1";
             m_player1Mechs[i].m_classInfo = MechClass.ClassStats(m_player1Mechs[i].m_class).Copy();
             m_player1Mechs[i].m_totalWeight = m_player1Mechs[i].m_classInfo.m_chassisWeight;
             m_player1Mechs[i].m_inUse = false;
@@ -50,6 +51,7 @@ public class LobbyGUI : MonoBehaviour
         {
             m_player2Mechs[i] = new MechStatsMenuClass();
             m_player2Mechs[i].m_class = 1;
+            m_player2Mechs[i].m_configName = "Model 1";
             m_player2Mechs[i].m_classInfo = MechClass.ClassStats(m_player2Mechs[i].m_class).Copy();
             m_player2Mechs[i].m_totalWeight = m_player2Mechs[i].m_classInfo.m_chassisWeight;
             m_player2Mechs[i].m_inUse = false;
@@ -199,6 +201,7 @@ public class LobbyGUI : MonoBehaviour
 
                 // Set the class, get the class info, add the new weights to total weight and go to the main menu
                 mechArray[index].m_class = i;
+                mechArray[index].m_configName = "Model " + i;
                 mechArray[index].m_classInfo = MechClass.ClassStats(mechArray[index].m_class).Copy();
                 mechArray[index].m_totalWeight += mechArray[index].m_classInfo.m_chassisWeight;
                 mechArray[index].m_inUse = true;
