@@ -176,7 +176,7 @@ namespace UnityEngine
         {
             a %= 360;
             if (a < 0) a += 360;
-            if (a >= 359.9995f) a = 0;
+            if (a >= 359.9995f || a == 0) a = 0;
             return a;
         }
 
