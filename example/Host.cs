@@ -69,7 +69,6 @@ public class Host
                 Input.SetKey(key, true);
                 Frames(w.Length > 2 ? int.Parse(w[2]) : 1);
                 Input.SetKey(key, false);
-                Frames(1);
                 break;
             case "type":
                 Input.Type(rest);

@@ -259,6 +259,7 @@ public class LobbyGUINew : MonoBehaviour
 		
 		if(GUI.Button(new Rect(Screen.width/2-390, Screen.height-95, 150, 50),"CANCEL", m_skin.customStyles[7]))
 		{
+			mech[index].m_configName = mechString[index].Split('\n')[0];
 			lobbyState = LobbyState.MAIN_MENU;
 		}
 		
