@@ -142,6 +142,9 @@ class Scenes
         for (int i = 0; i < 8; i++) v[i] = new Vector3((i & 1) == 0 ? -4 : 4, (i & 2) == 0 ? -4 : 4, (i & 4) == 0 ? 0 : 4);
         block.AddComponent<MeshFilter>().sharedMesh = new Mesh { name = "Block", vertices = v, triangles = new[] { 4, 5, 7, 4, 7, 6 } };
         block.AddComponent<MeshRenderer>();
+        GameObject collider = Assets.Child(building, "Collider", Vector3.zero);
+        collider.transform.localRotation = Quaternion.AngleAxis(270, new Vector3(1, 0, 0));
+        collider.AddComponent<MeshCollider>().sharedMesh = block.GetComponent<MeshFilter>().sharedMesh;
     }
 
     // The flat collider on layer 9 that facing drags and camera pans use.

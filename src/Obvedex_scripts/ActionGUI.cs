@@ -35,6 +35,7 @@ public class ActionGUI : MonoBehaviour {
 	bool m_lastEsc = false;
 	bool m_lastSpace = false;
 	int m_arrowButtonIndex = -1;
+	int[] m_portraitIndices = new int[6];
 	
 	public static bool m_victory = false;
 	
@@ -54,6 +55,8 @@ public class ActionGUI : MonoBehaviour {
 		
 		ClickAreaRects.AddRect(new Rect(Screen.width - 64, Screen.height - 320, 64, 64));
 		ClickAreaRects.AddRect(new Rect(Screen.width - 64, Screen.height - 250, 64, 64));
+		for(int i = 0; i < m_portraitIndices.Length; i++)
+			m_portraitIndices[i] = ClickAreaRects.AddRect(new Rect(0,0,0,0));
 
 		RotatableGuiItem[] comps = this.GetComponents<RotatableGuiItem>();
 		m_leftCircle = comps[0];
@@ -255,6 +258,8 @@ public class ActionGUI : MonoBehaviour {
 					else
 					{
 						GUI.Label(new Rect(Screen.width - 64, Screen.height - 320, 64, 64), battle.m_jumpCooldownTurns.ToString(), m_skin.customStyles[18]);
+						if(!Input.GetKey("j") && m_lastJState)
+							control.m_movementControl.SwitchJumpMode();
 					}
 				}
 				
@@ -568,6 +573,7 @@ public class ActionGUI : MonoBehaviour {
 		for(int i = 0; i < playerData.MechCount; i++)
 		{
 			Rect rect = new Rect(10 + i * 130, 5, m_mechGUITextures[0].width, m_mechGUITextures[0].height);
+			ClickAreaRects.Replace(rect, m_portraitIndices[i]);
 			
 			if(GUI.Button(rect, string.Empty, m_skin.customStyles[2]))
 			{

@@ -289,10 +289,10 @@ namespace UnityEngine
             float inv = 1 / det;
             Vector3 s = ray.origin - a;
             float u = Vector3.Dot(s, p) * inv;
-            if (u < 0 || u > 1) return false;
+            if (u < -1e-5f || u > 1 + 1e-5f) return false;
             Vector3 q = Vector3.Cross(s, e1);
             float w = Vector3.Dot(ray.direction, q) * inv;
-            if (w < 0 || u + w > 1) return false;
+            if (w < -1e-5f || u + w > 1 + 1e-5f) return false;
             t = Vector3.Dot(e2, q) * inv;
             return t >= 0;
         }
