@@ -55,6 +55,7 @@ public class ActionGUI : MonoBehaviour {
 		
 		ClickAreaRects.AddRect(new Rect(Screen.width - 64, Screen.height - 320, 64, 64));
 		ClickAreaRects.AddRect(new Rect(Screen.width - 64, Screen.height - 250, 64, 64));
+		ClickAreaRects.AddRect(new Rect(Screen.width - 35, 2, 32, 32));
 		for(int i = 0; i < m_portraitIndices.Length; i++)
 			m_portraitIndices[i] = ClickAreaRects.AddRect(new Rect(0,0,0,0));
 
@@ -884,6 +885,7 @@ public class ActionGUI : MonoBehaviour {
 				if(pos.Contains(inversedMousePosition))
 				{
 					GUI.DrawTexture(pos, m_weaponIconTextures[4]);
+					descriptionText = boxText;
 				}
 				else
 				{
@@ -925,7 +927,7 @@ public class ActionGUI : MonoBehaviour {
 					// last weapon has been selected
 					m_lastWeaponSelected = index;
 					
-					if((mech.m_weaponsSlots[index].m_weapon.m_apCost * m_aimedShotModifier) <= mech.m_currentActionPoints)
+					if((mech.m_weaponsSlots[index].m_weapon.m_apCost * (m_aimedShotModifier - 1)) <= mech.m_currentActionPoints)
 					{
 						m_aiming = true;
 						m_whichWeaponIsAiming = index;

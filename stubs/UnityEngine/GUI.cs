@@ -1,6 +1,6 @@
 // Stand-in for the Unity engine: the immediate-mode GUI. Nothing is drawn: each control is recorded for the host
-// (Runtime.Drawn), and a control is clicked in the frame the left mouse button is released inside it; the first
-// control drawn there takes the click.
+// (Runtime.Drawn). As in Unity, the first control drawn under the mouse when the left button goes down takes the
+// press, and it is clicked in the frame the button is released inside it.
 using System.Collections.Generic;
 
 namespace UnityEngine
@@ -23,6 +23,7 @@ namespace UnityEngine
 
         static readonly Stack<Vector2> s_offsets = new Stack<Vector2>();
         static bool s_clickUsed;
+        static DrawnControl s_pressed;
 
         internal static void BeginFrame()
         {
@@ -30,6 +31,7 @@ namespace UnityEngine
             matrix = Matrix4x4.identity;
             s_offsets.Clear();
             s_clickUsed = false;
+            if (!Input.GetButtonDown("Fire1") && !Input.GetButtonUp("Fire1") && !Input.GetButton("Fire1")) s_pressed = null;
         }
 
         static Vector2 Offset { get { return s_offsets.Count > 0 ? s_offsets.Peek() : Vector2.zero; } }
@@ -45,10 +47,21 @@ namespace UnityEngine
 
         static bool Clicked(Rect screenRect)
         {
-            if (s_clickUsed || !Input.GetButtonUp("Fire1") || !screenRect.Contains(Mouse)) return false;
+            if (s_clickUsed || !screenRect.Contains(Mouse)) return false;
+            DrawnControl control = Runtime.Drawn[Runtime.Drawn.Count - 1];
+            if (Input.GetButtonDown("Fire1"))
+            {
+                s_clickUsed = true;
+                s_pressed = control;
+                return false;
+            }
+            if (!Input.GetButtonUp("Fire1") || s_pressed == null || s_pressed.Kind != control.Kind || !Same(s_pressed.Rect, screenRect)) return false;
             s_clickUsed = true;
+            s_pressed = null;
             return true;
         }
+
+        static bool Same(Rect a, Rect b) { return a.x == b.x && a.y == b.y && a.width == b.width && a.height == b.height; }
 
         public static bool Button(Rect position, string text) { return Button(position, text, null); }
         public static bool Button(Rect position, string text, GUIStyle style) { return Clicked(Record("Button", position, text, style)); }

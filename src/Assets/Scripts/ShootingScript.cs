@@ -303,7 +303,7 @@ public partial class ShootingScript : MonoBehaviour {
                         while (!hit);
                         if (!destroyed)
                         {
-                            bulletTotalDamage += damage * dmgMultiplier;
+                            bulletTotalDamage += damage * dmgMultiplier * damageModifier;
                             if (dmgMultiplier != 1)
                             {
                                 m_dmgToBulletText = "CRITICAL!";
@@ -418,9 +418,9 @@ public partial class ShootingScript : MonoBehaviour {
                 {
                     delay = weapon.FiringTimeInSeconds / Mathf.Max(missilesRight, missilesLeft) / 2;
                 }
-                for (int i = weapon.BulletArray.Count - 1; i >= 0; --i)
+                for (int i = 0; i < weapon.BulletArray.Count; ++i)
                 {
-                    if (i == 0)
+                    if (i == weapon.BulletArray.Count - 1)
                     {
                         InstantiateMissile(weapon, i);
                         break;
@@ -629,8 +629,6 @@ public partial class ShootingScript : MonoBehaviour {
         string text = string.Empty;
 
         int dmg = damage * multiplier * behindMultip;
-        if (locatio != HitLocatio.CRIT && locatio != HitLocatio.NONE)
-            mechStat.m_dmgTaken += dmg;
 
         switch (locatio)
         {
@@ -770,7 +768,8 @@ public partial class ShootingScript : MonoBehaviour {
                 }
                 break;
         }
-        
+        if (hit && !destroyed)
+            mechStat.m_dmgTaken += dmg;
 
         DebugGUI.m_enemyHP.GetHealtInfoFromBattleStats(mechStat);
         DebugGUI.m_dmgTexts.Add(text);

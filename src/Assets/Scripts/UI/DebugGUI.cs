@@ -106,9 +106,6 @@ public class DebugGUI : MonoBehaviour
 
     private void Init()
     {
-        m_currentMechHP.Init();
-        m_enemyHP.Init();
-
         m_dmgTexts = new ArrayList();
         m_dmgTexts.Add("Damage GUI on");
 
