@@ -1,15 +1,9 @@
 using UnityEngine;
 using Xunit;
+using static Driver;
 
 public class BattleTurnTests
 {
-    static LevelData Level { get { return GameObject.FindGameObjectWithTag("Level").GetComponent<LevelData>(); } }
-
-    static MeshRenderer Highlight(int x, int y)
-    {
-        return Level.GetMapPartByTile(new Tile(x, y)).Script.m_meshRenderers[x % 4, y % 4];
-    }
-
     static Vector3 Focus()
     {
         Vector3 point;
@@ -17,13 +11,6 @@ public class BattleTurnTests
         return point;
     }
 
-    static void AssertStandsOn(MechStatsBattle mech, int x, int y, Direction facing)
-    {
-        Assert.Equal(new[] { x, y }, new[] { mech.m_curTileX, mech.m_curTileY });
-        Assert.Equal(facing, mech.m_curDirection);
-        Assert.True(mech.transform.position == Level.TileToPosition(new Tile(x, y)));
-        Assert.Same(mech.gameObject, Level.GetTileData(new Tile(x, y)).MechInTile);
-    }
 
     static Driver FireFirstWeaponAtTheEnemy(Driver d)
     {

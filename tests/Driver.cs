@@ -62,4 +62,22 @@ public class Driver
             if (c.Text == text || c.Text.StartsWith(text)) return true;
         return false;
     }
+
+    public static LevelData Level { get { return GameObject.FindGameObjectWithTag("Level").GetComponent<LevelData>(); } }
+
+    public static MeshRenderer Highlight(int x, int y)
+    {
+        return Level.GetMapPartByTile(new Tile(x, y)).Script.m_meshRenderers[x % 4, y % 4];
+    }
+
+    public static void AssertStandsOn(MechStatsBattle mech, int x, int y, Direction facing)
+    {
+        Vector3 centre = Level.TileToPosition(new Tile(x, y));
+        centre.y = Level.GetTileData(new Tile(x, y)).BHeight * LevelData.gridHeight;
+        Assert.Equal(new[] { x, y }, new[] { mech.m_curTileX, mech.m_curTileY });
+        Assert.Equal(facing, mech.m_curDirection);
+        Assert.True(mech.transform.position == centre, mech.transform.position.ToString());
+        Assert.Equal(DirectionHelper.DirectionToRotationQuat(facing).eulerAngles.y, mech.transform.rotation.eulerAngles.y, 1);
+        Assert.Same(mech.gameObject, Level.GetTileData(new Tile(x, y)).MechInTile);
+    }
 }

@@ -2,32 +2,16 @@ using System.Collections.Generic;
 using System.Reflection;
 using UnityEngine;
 using Xunit;
+using static Driver;
 
 public class MovementTests
 {
-    static LevelData Level { get { return GameObject.FindGameObjectWithTag("Level").GetComponent<LevelData>(); } }
-
-    static MeshRenderer Highlight(int x, int y)
-    {
-        return Level.GetMapPartByTile(new Tile(x, y)).Script.m_meshRenderers[x % 4, y % 4];
-    }
-
     static GameObject[] Arrows()
     {
         FieldInfo field = typeof(MovementControl).GetField("m_arrows", BindingFlags.NonPublic | BindingFlags.Instance);
         return (GameObject[])field.GetValue(Driver.Script<MovementControl>());
     }
 
-    static void AssertStandsOn(MechStatsBattle mech, int x, int y, Direction facing)
-    {
-        Vector3 centre = Level.TileToPosition(new Tile(x, y));
-        centre.y = Level.GetTileData(new Tile(x, y)).BHeight * LevelData.gridHeight;
-        Assert.Equal(new[] { x, y }, new[] { mech.m_curTileX, mech.m_curTileY });
-        Assert.Equal(facing, mech.m_curDirection);
-        Assert.True(mech.transform.position == centre, mech.transform.position.ToString());
-        Assert.Equal(DirectionHelper.DirectionToRotationQuat(facing).eulerAngles.y, mech.transform.rotation.eulerAngles.y, 1);
-        Assert.Same(mech.gameObject, Level.GetTileData(new Tile(x, y)).MechInTile);
-    }
 
     [Fact]
     public void DraggingFromAReachableTileWalksThePathAndTurnsToTheChosenSide()
