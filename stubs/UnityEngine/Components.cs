@@ -13,11 +13,11 @@ namespace UnityEngine
 
     public class Material : Object
     {
-        public Shader shader;
+        internal Shader shader;
         public Color color = Color.white;
 
         public Material(Shader shader) { this.shader = shader; name = shader == null ? "Material" : shader.name; }
-        public Material(Material source) { shader = source.shader; color = source.color; name = source.name; }
+        internal Material(Material source) { shader = source.shader; color = source.color; name = source.name; }
     }
 
     public class Renderer : Component
@@ -101,10 +101,10 @@ namespace UnityEngine
 
     public class AnimationState
     {
-        public string name;
+        internal string name;
         public float speed = 1;
         public WrapMode wrapMode;
-        public AnimationClip clip;
+        internal AnimationClip clip;
     }
 
     public class Animation : Behaviour
@@ -152,16 +152,13 @@ namespace UnityEngine
         public AudioClip clip;
         public float pitch = 1;
         public bool loop;
-        public bool isPlaying { get; private set; }
 
         // No sound: the play is noted for the host.
         public void Play()
         {
-            isPlaying = true;
             Runtime.SoundsPlayed.Add(clip == null ? name : clip.name);
         }
 
-        public void Stop() { isPlaying = false; }
     }
 
     public class ParticleEmitter : Component
@@ -196,7 +193,7 @@ namespace UnityEngine
 
     public struct Bounds
     {
-        public Vector3 center;
+        internal Vector3 center;
         public Vector3 size;
     }
 
@@ -238,14 +235,14 @@ namespace UnityEngine
         public Vector3 direction;
 
         public Ray(Vector3 origin, Vector3 direction) { this.origin = origin; this.direction = direction.normalized; }
-        public Vector3 GetPoint(float distance) { return origin + direction * distance; }
+        internal Vector3 GetPoint(float distance) { return origin + direction * distance; }
     }
 
     public struct RaycastHit
     {
         public Vector3 point;
-        public float distance;
-        public Collider collider;
+        internal float distance;
+        internal Collider collider;
     }
 
     public static class Physics
@@ -300,7 +297,7 @@ namespace UnityEngine
 
     public class Camera : Behaviour
     {
-        public float fieldOfView = 60;
+        internal float fieldOfView = 60;
         public float nearClipPlane = 0.3f;
 
         public static Camera main

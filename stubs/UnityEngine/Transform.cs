@@ -37,8 +37,8 @@ namespace UnityEngine
             }
         }
 
-        public Transform root { get { return m_parent is null ? this : m_parent.root; } }
-        public int childCount { get { return m_children.Count; } }
+        internal Transform root { get { return m_parent is null ? this : m_parent.root; } }
+        internal int childCount { get { return m_children.Count; } }
         public Transform GetChild(int index) { return m_children[index]; }
 
         public Transform Find(string name)
@@ -68,13 +68,13 @@ namespace UnityEngine
             set { localRotation = Quaternion.Euler(value); }
         }
 
-        public Vector3 TransformPoint(Vector3 p)
+        internal Vector3 TransformPoint(Vector3 p)
         {
             Vector3 local = localPosition + localRotation * Vector3.Scale(localScale, p);
             return m_parent is null ? local : m_parent.TransformPoint(local);
         }
 
-        public Vector3 InverseTransformPoint(Vector3 p)
+        internal Vector3 InverseTransformPoint(Vector3 p)
         {
             Vector3 v = Quaternion.Inverse(localRotation) * ((m_parent is null ? p : m_parent.InverseTransformPoint(p)) - localPosition);
             return new Vector3(v.x / localScale.x, v.y / localScale.y, v.z / localScale.z);
