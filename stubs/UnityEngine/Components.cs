@@ -158,7 +158,6 @@ namespace UnityEngine
         {
             Runtime.SoundsPlayed.Add(clip == null ? name : clip.name);
         }
-
     }
 
     public class ParticleEmitter : Component
