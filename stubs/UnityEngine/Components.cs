@@ -82,12 +82,8 @@ namespace UnityEngine
         public int width { get { return m_width; } }
         public int height { get { return m_height; } }
 
-        public Color GetPixel(int x, int y)
-        {
-            x = Math.Max(0, Math.Min(m_width - 1, x));
-            y = Math.Max(0, Math.Min(m_height - 1, y));
-            return m_fill;
-        }
+        // Every pixel, and every coordinate outside clamped to one, has the one colour.
+        public Color GetPixel(int x, int y) { return m_fill; }
     }
 
     public class TextMesh : Component
@@ -257,13 +253,12 @@ namespace UnityEngine
                 foreach (MeshCollider mc in go.GetComponents<MeshCollider>())
                 {
                     if (!mc.enabled || mc.sharedMesh == null) continue;
-                    Vector3[] v = mc.sharedMesh.vertices;
+                    Vector3[] v = Array.ConvertAll(mc.sharedMesh.vertices, go.transform.TransformPoint);
                     int[] tri = mc.sharedMesh.triangles;
                     for (int i = 0; i + 2 < tri.Length; i += 3)
                     {
                         float t;
-                        if (Intersect(ray, go.transform.TransformPoint(v[tri[i]]), go.transform.TransformPoint(v[tri[i + 1]]),
-                                go.transform.TransformPoint(v[tri[i + 2]]), out t) && t <= distance && (!found || t < hitInfo.distance))
+                        if (Intersect(ray, v[tri[i]], v[tri[i + 1]], v[tri[i + 2]], out t) && t <= distance && (!found || t < hitInfo.distance))
                         {
                             found = true;
                             hitInfo = new RaycastHit { point = ray.GetPoint(t), distance = t, collider = mc };

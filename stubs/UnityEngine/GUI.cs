@@ -31,31 +31,31 @@ namespace UnityEngine
             matrix = Matrix4x4.identity;
             s_offsets.Clear();
             s_clickUsed = false;
-            if (!Input.GetButtonDown("Fire1") && !Input.GetButtonUp("Fire1") && !Input.GetButton("Fire1")) s_pressed = null;
+            if (Input.GetButtonDown("Fire1")) s_pressed = null;
         }
 
         static Vector2 Offset { get { return s_offsets.Count > 0 ? s_offsets.Peek() : Vector2.zero; } }
 
-        static Rect Record(string kind, Rect rect, string text, GUIStyle style, bool selected = false)
+        static DrawnControl Record(string kind, Rect rect, string text, GUIStyle style, bool selected = false)
         {
             Rect r = new Rect(rect.x + Offset.x, rect.y + Offset.y, rect.width, rect.height);
-            Runtime.Drawn.Add(new DrawnControl { Kind = kind, Rect = r, Text = text ?? string.Empty, Style = style == null ? string.Empty : style.name, Selected = selected, Color = color });
-            return r;
+            DrawnControl control = new DrawnControl { Kind = kind, Rect = r, Text = text ?? string.Empty, Style = style == null ? string.Empty : style.name, Selected = selected, Color = color };
+            Runtime.Drawn.Add(control);
+            return control;
         }
 
         static Vector2 Mouse { get { return new Vector2(Input.mousePosition.x, Screen.height - Input.mousePosition.y); } }
 
-        static bool Clicked(Rect screenRect)
+        static bool Clicked(DrawnControl control)
         {
-            if (s_clickUsed || !screenRect.Contains(Mouse)) return false;
-            DrawnControl control = Runtime.Drawn[Runtime.Drawn.Count - 1];
+            if (s_clickUsed || !control.Rect.Contains(Mouse)) return false;
             if (Input.GetButtonDown("Fire1"))
             {
                 s_clickUsed = true;
                 s_pressed = control;
                 return false;
             }
-            if (!Input.GetButtonUp("Fire1") || s_pressed == null || s_pressed.Kind != control.Kind || !Same(s_pressed.Rect, screenRect)) return false;
+            if (!Input.GetButtonUp("Fire1") || s_pressed == null || s_pressed.Kind != control.Kind || !Same(s_pressed.Rect, control.Rect)) return false;
             s_clickUsed = true;
             s_pressed = null;
             return true;
@@ -100,12 +100,12 @@ namespace UnityEngine
         // Typed text goes into the field under the mouse.
         public static string TextField(Rect position, string text, int maxLength)
         {
-            Rect r = Record("TextField", position, text, null);
-            if (r.Contains(Mouse) && Input.inputString.Length > 0)
+            DrawnControl control = Record("TextField", position, text, null);
+            if (control.Rect.Contains(Mouse) && Input.inputString.Length > 0)
             {
                 text += Input.inputString;
                 if (text.Length > maxLength) text = text.Substring(0, maxLength);
-                Runtime.Drawn[Runtime.Drawn.Count - 1].Text = text;
+                control.Text = text;
             }
             return text;
         }

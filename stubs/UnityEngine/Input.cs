@@ -42,7 +42,6 @@ namespace UnityEngine
 
         public static bool GetButtonDown(string name) { int b = Button(name); return b >= 0 && s_buttons[b] && !s_lastButtons[b]; }
         public static bool GetButtonUp(string name) { int b = Button(name); return b >= 0 && !s_buttons[b] && s_lastButtons[b]; }
-        internal static bool GetButton(string name) { int b = Button(name); return b >= 0 && s_buttons[b]; }
 
         public static bool GetKey(KeyCode key) { return s_keys.Contains(key); }
 

@@ -64,7 +64,7 @@ namespace UnityEngine
                 if (mb.m_started && mb.enabled && !mb.m_destroyed) Call(mb, "Update");
 
             foreach (Coroutine co in s_coroutines.ToArray())
-                if (!co.m_owner.m_destroyed && FrameCount >= co.m_resumeFrame && Time.time >= co.m_resumeTime) Step(co);
+                if (FrameCount >= co.m_resumeFrame && Time.time >= co.m_resumeTime) Step(co);
 
             Drawn.Clear();
             GUI.BeginFrame();
@@ -164,14 +164,16 @@ namespace UnityEngine
                 Component c = (Component)o;
                 c.m_destroyed = true;
                 c.gameObject.m_components.Remove(c);
-                return;
             }
-            foreach (Transform child in go.transform) DestroyNow(child.gameObject);
-            if (go.transform.parent is not null) go.transform.parent.m_children.Remove(go.transform);
-            go.m_destroyed = true;
-            foreach (Component c in go.m_components) c.m_destroyed = true;
-            s_objects.Remove(go);
-            s_coroutines.RemoveAll(co => co.m_owner.gameObject == go || co.m_owner.m_destroyed);
+            else
+            {
+                foreach (Transform child in go.transform) DestroyNow(child.gameObject);
+                if (go.transform.parent is not null) go.transform.parent.m_children.Remove(go.transform);
+                go.m_destroyed = true;
+                foreach (Component c in go.m_components) c.m_destroyed = true;
+                s_objects.Remove(go);
+            }
+            s_coroutines.RemoveAll(co => co.m_owner.m_destroyed);
         }
 
         // Instantiate: the whole hierarchy cloned; scripts are new instances whose public fields are copied, arrays into
