@@ -4,13 +4,6 @@ using static Driver;
 
 public class BattleTurnTests
 {
-    static Vector3 Focus()
-    {
-        Vector3 point;
-        Driver.Script<CameraMovement>().ScreenToGround(new Vector3(640, 400, 0), out point, true);
-        return point;
-    }
-
 
     static Driver FireFirstWeaponAtTheEnemy(Driver d)
     {
@@ -50,7 +43,7 @@ public class BattleTurnTests
         Assert.True(Driver.Drawn("Player 2"));
         d.Run("frames 30");
         Assert.Equal(225, Driver.Camera.transform.rotation.eulerAngles.y, 1);
-        Assert.True(Vector3.Distance(Focus(), level.TileToPosition(new Tile(6, 6))) < 0.5f);
+        Assert.True(Vector3.Distance(Ground(640, 400), level.TileToPosition(new Tile(6, 6))) < 0.5f);
     }
 
     [Fact]
@@ -73,11 +66,11 @@ public class BattleTurnTests
         d.Run("key 2", "frames 20");
         Assert.Same(striker.gameObject, control.m_object);
         Assert.False(Highlight(7, 5).enabled);
-        Assert.True(Vector3.Distance(Focus(), striker.transform.position) < 0.5f);
+        Assert.True(Vector3.Distance(Ground(640, 400), striker.transform.position) < 0.5f);
 
         d.Run("key 1", "frames 20");
         Assert.Same(skirmisher.gameObject, control.m_object);
-        Assert.True(Vector3.Distance(Focus(), skirmisher.transform.position) < 0.5f);
+        Assert.True(Vector3.Distance(Ground(640, 400), skirmisher.transform.position) < 0.5f);
 
         d.Run("click 204 69", "frames 20");
         Assert.Same(striker.gameObject, control.m_object);

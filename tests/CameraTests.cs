@@ -1,15 +1,9 @@
 using UnityEngine;
 using Xunit;
+using static Driver;
 
 public class CameraTests
 {
-    static Vector3 Ground(float x, float y)
-    {
-        Vector3 point;
-        Assert.True(Driver.Script<CameraMovement>().ScreenToGround(new Vector3(x, 800 - y, 0), out point, true));
-        return point;
-    }
-
     static float Yaw { get { return Driver.Camera.transform.rotation.eulerAngles.y; } }
 
     static float Zoom { get { return Vector3.Distance(Driver.Camera.transform.position, Ground(640, 400)); } }

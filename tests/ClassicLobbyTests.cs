@@ -6,23 +6,17 @@ public class ClassicLobbyTests
 {
     static Driver Lobby() { return new Driver("Lobby", classicLobby: true); }
 
-    static string LabelAt(float x, float y)
-    {
-        DrawnControl c = Runtime.Drawn.FirstOrDefault(k => k.Kind == "Label" && k.Rect.x == x && k.Rect.y == y);
-        return c == null ? null : c.Text;
-    }
-
     [Fact]
     public void EachPlayerChoosesAModelAndAWeaponAndBothTeamsReachTheGame()
     {
         Driver d = Lobby().Run("click 60 65", "click 320 65", "click Model 3", "click 320 125", "click Gauss Rifle BV: 51");
-        Assert.Equal("Total weight: 17\nMovement cost: 18", LabelAt(220, 400));
-        Assert.Equal("Total BV: 516", LabelAt(220, 445));
+        Assert.Equal("Total weight: 17\nMovement cost: 18", Driver.TextAt("Label", 220, 400));
+        Assert.Equal("Total BV: 516", Driver.TextAt("Label", 220, 445));
 
         d.Run("click 1220 125", "click 960 65", "click Model 5", "click 960 125", "click Rail Driver BV: 39");
         Assert.Equal("Mech type 5", Runtime.Drawn.Single(c => c.Rect.x == 1170 && c.Rect.y == 100).Text);
-        Assert.Equal("Total weight: 20\nMovement cost: 20", LabelAt(860, 400));
-        Assert.Equal("Total BV: 959", LabelAt(860, 445));
+        Assert.Equal("Total weight: 20\nMovement cost: 20", Driver.TextAt("Label", 860, 400));
+        Assert.Equal("Total BV: 959", Driver.TextAt("Label", 860, 445));
 
         d.Run("click 1220 65", "click 960 65", "click Remove mech", "click Start", "frames 3");
         Assert.Equal("Game", Runtime.LoadedScene);
@@ -38,15 +32,15 @@ public class ClassicLobbyTests
         Assert.False(Driver.Drawn("Remove mech"));
 
         d.Run("click Model 1", "click 60 125", "click 320 65", "click Model 2", "click 320 125", "click Particle Cannon BV: 24");
-        Assert.Equal("Total weight: 14\nMovement cost: 17", LabelAt(220, 400));
+        Assert.Equal("Total weight: 14\nMovement cost: 17", Driver.TextAt("Label", 220, 400));
         d.Run("click 320 125", "click Remove weapon");
-        Assert.Equal("Total weight: 8\nMovement cost: 14", LabelAt(220, 400));
-        Assert.Equal("Total BV: 820", LabelAt(220, 445));
+        Assert.Equal("Total weight: 8\nMovement cost: 14", Driver.TextAt("Label", 220, 400));
+        Assert.Equal("Total BV: 820", Driver.TextAt("Label", 220, 445));
 
         d.Run("click 320 125", "click Particle Cannon BV: 24", "click 320 65", "click Remove mech");
         Assert.Equal("Empty", Runtime.Drawn.Single(c => c.Rect.x == 10 && c.Rect.y == 100).Text);
-        Assert.Equal("Total weight: 8\nMovement cost: 14", LabelAt(220, 400));
-        Assert.Equal("Total BV: 390", LabelAt(220, 445));
+        Assert.Equal("Total weight: 8\nMovement cost: 14", Driver.TextAt("Label", 220, 400));
+        Assert.Equal("Total BV: 390", Driver.TextAt("Label", 220, 445));
 
         d.Run("click Start");
         Assert.True(Driver.Drawn("All mechs don't have weapons"));

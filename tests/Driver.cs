@@ -1,6 +1,7 @@
 // Drives the game through the example host, as a player does: typed commands, frames, then what the scripts hold.
 using System.Collections;
 using System.Collections.Generic;
+using System.Linq;
 using System.Reflection;
 using UnityEngine;
 using Xunit;
@@ -61,6 +62,24 @@ public class Driver
         foreach (DrawnControl c in Runtime.Drawn)
             if (c.Text == text || c.Text.StartsWith(text)) return true;
         return false;
+    }
+
+    // Ends the turn ("Yes" by Space) and starts the next one.
+    public static readonly string[] EndTurn = { "key e", "key Space", "frames 3", "key Space", "frames 30" };
+
+    // The text of the control of that kind drawn last frame at x, y.
+    public static string TextAt(string kind, float x, float y)
+    {
+        DrawnControl c = Runtime.Drawn.FirstOrDefault(k => k.Kind == kind && k.Rect.x == x && k.Rect.y == y);
+        return c == null ? null : c.Text;
+    }
+
+    // The ground-plane point under screen point x, y (origin at the top left).
+    public static Vector3 Ground(float x, float y)
+    {
+        Vector3 point;
+        Assert.True(Script<CameraMovement>().ScreenToGround(new Vector3(x, 800 - y, 0), out point, true));
+        return point;
     }
 
     public static LevelData Level { get { return GameObject.FindGameObjectWithTag("Level").GetComponent<LevelData>(); } }

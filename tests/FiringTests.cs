@@ -13,8 +13,7 @@ public class FiringTests
     // The Skirmisher walks to (5,3) facing right, its back to the Juggernaut at (1,1), which zooms out and targets it.
     static Driver RearShot(int seed, params string[] selection)
     {
-        string[] endTurn = { "key e", "key Space", "frames 3", "key Space", "frames 30" };
-        return Juggernaut(seed).Run(endTurn).Run("tile 5 3", "down", "tile 6 3", "up", "frames 200").Run(endTurn)
+        return Juggernaut(seed).Run(Driver.EndTurn).Run("tile 5 3", "down", "tile 6 3", "up", "frames 200").Run(Driver.EndTurn)
             .Run("mouse 640 400", "scroll -1", "tile 5 3", "down", "up").Run(selection);
     }
 
@@ -93,7 +92,7 @@ public class FiringTests
         Assert.Equal("Arm", arm.parent.name);
         Assert.Contains("STUNNED", DamageTexts().Select(t => t.text));
 
-        d.Run("key e", "key Space", "frames 3", "key Space", "frames 30");
+        d.Run(Driver.EndTurn);
         Assert.Equal(144, target.m_currentActionPoints); // stunned: 80% of 180
         d.Run("tile 5 3", "down", "tile 4 3", "up", "frames 60", "tile 1 1", "down", "up", "mouse 900 260", "frames 1");
         Assert.True(Driver.Drawn("Destroyed!")); // its Machine Gun sat in the right arm

@@ -13,12 +13,6 @@ public class LobbyTests
 
     static string Click(DrawnControl c) { return "click " + (c.Rect.x + c.Rect.width / 2) + " " + (c.Rect.y + c.Rect.height / 2); }
 
-    static string TextAt(string kind, float x, float y)
-    {
-        DrawnControl c = Runtime.Drawn.FirstOrDefault(k => k.Kind == kind && k.Rect.x == x && k.Rect.y == y);
-        return c == null ? null : c.Text;
-    }
-
     static string[] Cells() { return Runtime.Drawn.Where(c => c.Kind == "SelectionGrid").Select(c => c.Text).ToArray(); }
 
     // The customization screen's slot buttons: the mech's (left of the weapons box) or the weapon list's.
@@ -41,7 +35,7 @@ public class LobbyTests
             Assert.Equal(25, cells.Length);
             Assert.Equal(ready, cells.Take(5));
             Assert.All(cells.Skip(5), c => Assert.Equal("Empty", c));
-            Assert.Equal("Missiles", TextAt("Box", 500, 160));
+            Assert.Equal("Missiles", Driver.TextAt("Box", 500, 160));
             Assert.Equal(new[] { "Type 4", "LRM-10", "LRM-10", "Small Laser", "Small Laser" },
                 Runtime.Drawn.Where(c => c.Kind == "Label" && c.Rect.x == 500).Select(c => c.Text));
         }
@@ -51,19 +45,19 @@ public class LobbyTests
     public void TeamButtonTakesTheSelectedBuildAndASecondQuickPressTakesItOutButNeverTheLast()
     {
         Driver d = Lobby().Run("click Juggernaut", Team(1));
-        Assert.Equal("Juggernaut", TextAt("Button", 150, 60));
-        Assert.Equal("1231", TextAt("Label", 1105, 40));
+        Assert.Equal("Juggernaut", Driver.TextAt("Button", 150, 60));
+        Assert.Equal("1231", Driver.TextAt("Label", 1105, 40));
 
         d.Run("frames 15", "click Player 2", "click Striker", Team(1));
-        Assert.Equal("Striker", TextAt("Button", 150, 60));
-        Assert.Equal("1028", TextAt("Label", 1185, 40));
+        Assert.Equal("Striker", Driver.TextAt("Button", 150, 60));
+        Assert.Equal("1028", Driver.TextAt("Label", 1185, 40));
         d.Run(Team(1));
-        Assert.Equal("Empty", TextAt("Button", 150, 60));
-        Assert.Equal("523", TextAt("Label", 1185, 40));
+        Assert.Equal("Empty", Driver.TextAt("Button", 150, 60));
+        Assert.Equal("523", Driver.TextAt("Label", 1185, 40));
 
         d.Run("frames 20", Team(0), Team(0));
-        Assert.Equal("Striker", TextAt("Button", 40, 60));
-        Assert.Equal("505", TextAt("Label", 1185, 40));
+        Assert.Equal("Striker", Driver.TextAt("Button", 40, 60));
+        Assert.Equal("505", Driver.TextAt("Label", 1185, 40));
     }
 
     [Fact]
@@ -79,11 +73,11 @@ public class LobbyTests
 
         d.Run("click Customize mech", "mouse 660 65", "type X", "click CANCEL", Team(1));
         Assert.Equal("Hero\n BV: 505", Cells()[5]);
-        Assert.Equal("Hero", TextAt("Button", 150, 60));
+        Assert.Equal("Hero", Driver.TextAt("Button", 150, 60));
 
         d.Run("click 230 250", "click Customize mech", "click CANCEL", Team(2));
         Assert.Equal("Empty", Cells()[6]);
-        Assert.Equal("Empty", TextAt("Button", 260, 60));
+        Assert.Equal("Empty", Driver.TextAt("Button", 260, 60));
     }
 
     [Fact]

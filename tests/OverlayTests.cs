@@ -4,12 +4,6 @@ using Xunit;
 
 public class OverlayTests
 {
-    static void Hold(Driver d, KeyCode key, bool held)
-    {
-        Input.SetKey(key, held);
-        d.Run("frames 1");
-    }
-
     // The build name boxed at (x, 150) and the armour values drawn inside the box.
     static string Info(float x)
     {
@@ -34,7 +28,7 @@ public class OverlayTests
         // Player 2 fields a Skirmisher and a Striker (at 6,6); player 1's Juggernaut shoots the Striker, then ends the turn.
         Driver d = new Driver(seed: 11).ToBattle("click Player 2", "click Striker", "click 200 85", "click Player 1", "click Juggernaut", "click 90 85");
         d.Run("tile 6 6", "down", "up", "click 900 130", "click 640 400", "click 900 390", "click fire", "frames 150");
-        d.Run("key e", "key Space", "frames 3", "key Space", "frames 30");
+        d.Run(Driver.EndTurn);
         MechStatsBattle skirmisher = Driver.Mechs(2).Single(m => m.m_buildName == "Skirmisher");
         MechStatsBattle striker = Driver.Mechs(2).Single(m => m.m_buildName == "Striker");
         Assert.Equal(new Color(255, 255, 0), Runtime.Drawn.Single(c => c.Text == "Portrait2").Color);
@@ -43,9 +37,9 @@ public class OverlayTests
         Assert.Single(Runtime.SoundsPlayed, s => s == "yellowWarning");
         Assert.DoesNotContain("redWarning", Runtime.SoundsPlayed);
 
-        Hold(d, KeyCode.Q, true);
+        d.Run("key q");
         Assert.Equal(Armour(skirmisher), Info(10));
-        Hold(d, KeyCode.Q, false);
+        d.Run("frames 1");
         Assert.False(Driver.Drawn("Skirmisher"));
         d.Run("mouse 200 60", "frames 1");
         Assert.Equal(Armour(striker), Info(140));
@@ -56,9 +50,9 @@ public class OverlayTests
     {
         string[] help = { "Your team", "Current Action Points", "Toggle jump", "End turn", "Press for detailed" };
         Driver d = new Driver().ToBattle();
-        Hold(d, KeyCode.F1, true);
+        d.Run("key F1");
         Assert.All(help, h => Assert.True(Driver.Drawn(h), h));
-        Hold(d, KeyCode.F1, false);
+        d.Run("frames 1");
         Assert.False(Driver.Drawn("Toggle jump"));
 
         d.Run("click 1261 18");

@@ -7,7 +7,7 @@ public class PathRulesTests
     static LevelData BattleLevel()
     {
         new Driver().ToBattle();
-        return GameObject.FindGameObjectWithTag("Level").GetComponent<LevelData>();
+        return Driver.Level;
     }
 
     static float Cost(List<PathNode> area, int x, int y, Direction facing)
