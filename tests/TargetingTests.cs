@@ -71,6 +71,15 @@ public class TargetingTests
     }
 
     [Fact]
+    public void FiringWithoutAimingEndsTheAimingForTheNextWeaponsScreen()
+    {
+        Driver d = new Driver().ToBattle().Run("tile 6 6", "down", "up", "click 900 130", "click fire", "frames 200", "tile 6 6", "down", "up");
+        Assert.False(Driver.Drawn("Select the bodypart you want to aim!"));
+        d.Run("click 640 400");
+        Assert.Equal(150, Driver.Mechs(1)[0].m_currentActionPoints);
+    }
+
+    [Fact]
     public void AnAimedShotIsOfferedWhenTheDoubledCostFits()
     {
         Driver d = Juggernaut("tile 2 1", "down", "tile 3 1", "up", "frames 200", "tile 6 6", "down", "up", "click 900 130");

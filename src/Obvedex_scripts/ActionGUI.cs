@@ -498,6 +498,7 @@ public class ActionGUI : MonoBehaviour {
 					}
 					m_mainMenu = true;
 					m_weaponsReadyToShoot = 0;
+					m_aiming = false;
 					m_handler.m_shootingMenuClose.Play();
 				}
 				
