@@ -140,7 +140,7 @@ public class Host
                 s.m_currentLegLeftArmor, s.m_currentLegRightArmor, playing, s.m_destroyed ? " DESTROYED" : "");
         }
         foreach (GameObject go in GameObject.FindGameObjectsWithTag("DmgText"))
-            sb.AppendFormat("damage text \"{0}\" at {1}\n", go.GetComponent<TextMesh>().text.Replace("\n", "\\n"), go.transform.position);
+            sb.AppendFormat("damage text \"{0}\" at {1}\n", (go.GetComponent<TextMesh>().text ?? string.Empty).Replace("\n", "\\n"), go.transform.position);
         if (Runtime.SoundsPlayed.Count > 0) sb.AppendFormat("sounds: {0}\n", string.Join(", ", Runtime.SoundsPlayed));
         Runtime.SoundsPlayed.Clear();
         return sb.ToString();
