@@ -44,6 +44,17 @@ public class BattleTurnTests
         d.Run("frames 30");
         Assert.Equal(225, Driver.Camera.transform.rotation.eulerAngles.y, 1);
         Assert.True(Vector3.Distance(Ground(640, 400), level.TileToPosition(new Tile(6, 6))) < 0.5f);
+
+        // A map part whose cells hold only one tile: the empty cells are built and not accessible.
+        GameObject part = new GameObject("Part");
+        part.AddComponent<MaterialContainer>();
+        GameObject tile = new GameObject("Tile");
+        tile.transform.parent = part.transform;
+        tile.AddComponent<MeshFilter>().sharedMesh = level.GetMapPartByTile(new Tile(0, 0)).Script.m_grid[0, 0].GetComponent<MeshFilter>().sharedMesh;
+        GridScript grid = part.AddComponent<GridScript>();
+        grid.Create();
+        Assert.True(grid.IsGridAccessible(new Tile(0, 0)));
+        Assert.False(grid.IsGridAccessible(new Tile(1, 0)));
     }
 
     [Fact]

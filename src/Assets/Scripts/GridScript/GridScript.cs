@@ -322,6 +322,10 @@ public class GridScript : MonoBehaviour
 					m_meshRenderers[y, x] = r;
 					m_gridRenderers[y, x] = lr;
 				}
+				else
+				{
+					m_tileData[y, x] = new TileData();
+				}
 				m_tileData[y, x].Accessible = m_grid[y, x] != null;
 			}
 		}
