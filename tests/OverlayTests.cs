@@ -82,5 +82,8 @@ public class OverlayTests
         d.Run("frames 30", "key F4");
         Assert.StartsWith(",Enemy Mech,Head: 20/20,Torso: " + Driver.Mechs(2)[0].m_currentTorsoArmor + "/120,", Panel(802));
         Assert.Equal(",Current Mech,Head: 20/20,Torso: 120/120,L-Arm: 60/60,R-Arm: 60/60,L-Leg: 70/70,R-Leg: 70/70", Panel(1015));
+        Screen.SetResolution(1600, 900, false); // the window resized: the panel keeps to the screen's width
+        d.Run("frames 1");
+        Assert.StartsWith(",Current Mech,Head: 20/20", Panel(1280));
     }
 }

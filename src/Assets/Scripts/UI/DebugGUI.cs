@@ -7,8 +7,8 @@ public class DebugGUI : MonoBehaviour
     public static Boolean debugON = true;
 
     public Vector2 m_scrollPosition = Vector2.zero;
-    private int m_currentMechHPInfoX = Screen.width/6 * 5;
-    private int m_enemyHPInfoX = Screen.width/6 * 4;
+    private int m_currentMechHPInfoX;
+    private int m_enemyHPInfoX;
     private Boolean m_showHPGUI;
     private Boolean m_showDMGGUI;
     private Boolean m_showMiscGUI;
@@ -54,6 +54,8 @@ public class DebugGUI : MonoBehaviour
 
             if(m_showHPGUI)
             {
+                m_currentMechHPInfoX = Screen.width/6 * 5;
+                m_enemyHPInfoX = Screen.width/6 * 4;
                 DrawHPInfo(m_currentMechHP, m_currentMechHPInfoX, "Current Mech");
                 DrawHPInfo(m_enemyHP, m_enemyHPInfoX, "Enemy Mech");
             }
