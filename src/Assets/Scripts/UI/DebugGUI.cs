@@ -20,6 +20,14 @@ public class DebugGUI : MonoBehaviour
     public static int m_movedTiles;
     public static int m_jumpedTiles;
 
+    void Update()
+    {
+        if(m_timer > 0)
+        {
+            m_timer -= Time.deltaTime;
+        }
+    }
+
     void OnGUI()
     {
         if(debugON)
@@ -27,11 +35,6 @@ public class DebugGUI : MonoBehaviour
             if(!m_initialized)
             {
                 Init();
-            }
-
-            if(m_timer > 0)
-            {
-                m_timer -= Time.deltaTime;
             }
 
             if(Input.GetKey(KeyCode.F4) && m_timer <= 0)
@@ -88,7 +91,7 @@ public class DebugGUI : MonoBehaviour
         if(m_dmgTexts.Count > 0)
         {
             int index = 0;
-            m_scrollPosition = GUI.BeginScrollView(new Rect(posX - 300,posY,620,Screen.height - 2 * posY), m_scrollPosition, new Rect(0, 0, 600, 1500));
+            m_scrollPosition = GUI.BeginScrollView(new Rect(posX - 300,posY,620,Screen.height - 2 * posY), m_scrollPosition, new Rect(0, 0, 600, Mathf.Max(1500, m_dmgTexts.Count * 20)));
             foreach(String dmgText in m_dmgTexts)
             {
                 GUI.Button(new Rect(5, index * 20, 590, 19), dmgText);
