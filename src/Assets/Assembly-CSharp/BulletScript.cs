@@ -202,10 +202,10 @@ public class BulletScript : MonoBehaviour
                 m_missileCurves = new Vector3(0.0f, (float)Math.Sin((Time.time - m_shootTime) * 4) * m_randomArch, 0.0f);
                 Vector3 left = new Vector3((float)Math.Sin((Time.time - m_shootTime) * 6) * m_randomArch * 3.5f + m_dir.x, 0, m_dir.z);
                 float a = Vector3.Angle(Vector3.up, m_dir);
-                float b = (float)(Math.Cos(a));
-                float c = (float)(Math.Sin(a));
+                float b = (float)(Math.Cos(a * Mathf.Deg2Rad));
+                float c = (float)(Math.Sin(a * Mathf.Deg2Rad));
                 float x = left.x * b - left.z * c;
-                float y = left.x * c + left.z - b;
+                float y = left.x * c + left.z * b;
                 m_missileCurves.x += x;
                 m_missileCurves.z += y;
             }
