@@ -624,6 +624,7 @@ public class LobbyGUINew : MonoBehaviour
 		Rect rect = new Rect(pos.x, pos.y, 94, 94);
 		Color color = new Color(200,0,200);
 		string weaponBV = string.Empty;
+		string name = string.Empty;
 		
 		if(mech[mechIndex].m_classInfo.m_weaponsSlots[weaponIndex].m_weapon.m_name.Length>0)
 		{
