@@ -53,11 +53,6 @@ public partial class ShootingScript : MonoBehaviour {
 	{
         if(m_bulletsInAir <= 0)
         {
-            if(m_kill)
-            {
-                Kill(ref m_queueMech, ref m_queueStats);
-                m_kill = false;
-            }
             if (m_dropLeftArm)
             {
                 DropArm("LeftArm1", m_queueMech);
@@ -68,6 +63,11 @@ public partial class ShootingScript : MonoBehaviour {
             {
                 DropArm("RightArm1", m_queueMech);
                 m_dropRightArm = false;
+            }
+            if(m_kill)
+            {
+                Kill(ref m_queueMech, ref m_queueStats);
+                m_kill = false;
             }
         }
 	}
