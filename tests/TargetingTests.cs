@@ -35,7 +35,7 @@ public class TargetingTests
 
         d.Run("click fire", "frames 200", "tile 6 6", "down", "up");
         Assert.Equal("Weapon used!", Slot(d, 0));
-        Assert.Equal(28, Driver.Mechs(2)[0].m_currentArmRightArmor);
+        Assert.Equal(27, Driver.Mechs(2)[0].m_currentArmRightArmor);
         Assert.Equal(new Color(255, 255, 0), Part("Aiming7"));
         Assert.Equal(new Color(0, 255, 0), Part("Aiming3"));
     }

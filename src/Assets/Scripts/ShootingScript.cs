@@ -211,7 +211,7 @@ public partial class ShootingScript : MonoBehaviour {
                         {
                             CheckHitLocIntake intake = new CheckHitLocIntake();
 
-                            damage      = Random.Range(myStats.m_weaponsSlots[iWeapon].m_weapon.m_minDmg, myStats.m_weaponsSlots[iWeapon].m_weapon.m_maxDmg);
+                            damage      = Random.Range(myStats.m_weaponsSlots[iWeapon].m_weapon.m_minDmg, myStats.m_weaponsSlots[iWeapon].m_weapon.m_maxDmg + 1);
 
                             if (angle <= 90.00f || angle > 150.00f)
                             {
