@@ -307,6 +307,7 @@ public partial class ShootingScript : MonoBehaviour {
                             if (dmgMultiplier != 1)
                             {
                                 m_dmgToBulletText = "CRITICAL!";
+                                bullet.Text = m_dmgToBulletText;
                             }
                         }
                         else
