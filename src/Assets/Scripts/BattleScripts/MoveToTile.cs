@@ -139,7 +139,7 @@ public class MoveToTile : MonoBehaviour {
             distance = mech.sqrMagnitude;
             mech.Normalize();
             Vector3 curPos = transform.position + mech * m_jumpSpeed * df;
-            curPos.y = m_prevTarget.y + fRate + Mathf.Sin(Mathf.PI * fRate) * m_jumpDistance * 0.5f;
+            curPos.y = m_prevTarget.y + fRate * (m_target.y - m_prevTarget.y) + Mathf.Sin(Mathf.PI * fRate) * m_jumpDistance * 0.5f;
             transform.position = curPos;
             transform.rotation = Quaternion.AngleAxis((-rotationAngle * 180.0f / Mathf.PI) + 180.0f - 90.0f, new Vector3(0, 1, 0));
         }
