@@ -63,7 +63,7 @@ public class LevelData : MonoBehaviour
 	private void Create()
 	{
 		GameObject[] maps = GameObject.FindGameObjectsWithTag("Ground");
-		Rect rect = new Rect(); // we'll use the right and bottom values as the level width and length
+		Rect rect = new Rect(float.MaxValue, float.MaxValue, float.MinValue, float.MinValue); // we'll use the right and bottom values as the level width and length
 		for (int i = 0; i < maps.Length; i++)
 		{
 			GameObject map = maps[i];
