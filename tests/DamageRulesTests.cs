@@ -22,14 +22,14 @@ public class DamageRulesTests
         CheckHitLocIntake front = new CheckHitLocIntake();
         front.Init(5, 35, 53, 71, 85, 99);
         int[] bounds = { -1, 5, 35, 53, 71, 85, 99 };
-        HitLocatio[] parts = { HitLocatio.HEAD, HitLocatio.TORSO, HitLocatio.LEFT_ARM, HitLocatio.RIGHT_ARM, HitLocatio.LEFT_LEG, HitLocatio.RIGHT_LEG };
+        HitLocation[] parts = { HitLocation.HEAD, HitLocation.TORSO, HitLocation.LEFT_ARM, HitLocation.RIGHT_ARM, HitLocation.LEFT_LEG, HitLocation.RIGHT_LEG };
         ShootingScript shooting = Driver.Script<ShootingScript>();
         for (int i = 0; i < 6; i++)
         {
             Assert.Equal(parts[i], shooting.CheckHitLocation(bounds[i] + 1, front));
             Assert.Equal(parts[i], shooting.CheckHitLocation(bounds[i + 1], front));
         }
-        Assert.Equal(HitLocatio.CRIT, shooting.CheckHitLocation(100, front));
+        Assert.Equal(HitLocation.CRIT, shooting.CheckHitLocation(100, front));
     }
 
     [Fact]
@@ -44,23 +44,23 @@ public class DamageRulesTests
         int multiplier = 1, head = enemy.m_currentHeadArmor;
         bool hit = false, gone = false;
 
-        shooting.DoDamage(enemy, HitLocatio.HEAD, 4, ref multiplier, 2, ref hit, ref gone, go);
+        shooting.DoDamage(enemy, HitLocation.HEAD, 4, ref multiplier, 2, ref hit, ref gone, go);
         Assert.True(hit && !gone);
         Assert.Equal((head - 8, 8), (enemy.m_currentHeadArmor, enemy.m_dmgTaken));
 
         hit = false;
-        shooting.DoDamage(enemy, HitLocatio.CRIT, 4, ref multiplier, 2, ref hit, ref gone, go);
+        shooting.DoDamage(enemy, HitLocation.CRIT, 4, ref multiplier, 2, ref hit, ref gone, go);
         Assert.False(hit);
         Assert.Equal((2, 8), (multiplier, enemy.m_dmgTaken));
 
         Transform arm = enemy.transform.Find("LeftArm1");
-        shooting.DoDamage(enemy, HitLocatio.LEFT_ARM, 40, ref multiplier, 1, ref hit, ref gone, go);
+        shooting.DoDamage(enemy, HitLocation.LEFT_ARM, 40, ref multiplier, 1, ref hit, ref gone, go);
         Assert.True(enemy.m_currentArmLeftArmor <= 0);
         Assert.Same(enemy.transform, arm.parent);
         d.Run("frames 1");
         Assert.Equal("Arm", arm.parent.name);
 
-        shooting.DoDamage(enemy, HitLocatio.RIGHT_LEG, 100, ref multiplier, 1, ref hit, ref gone, go);
+        shooting.DoDamage(enemy, HitLocation.RIGHT_LEG, 100, ref multiplier, 1, ref hit, ref gone, go);
         Assert.False(enemy.m_destroyed);
         d.Run("frames 1");
         Assert.True(enemy.m_destroyed);
@@ -68,7 +68,7 @@ public class DamageRulesTests
 
         int armour = enemy.m_currentArmLeftArmor, taken = enemy.m_dmgTaken;
         hit = false;
-        shooting.DoDamage(enemy, HitLocatio.LEFT_ARM, 5, ref multiplier, 1, ref hit, ref gone, go);
+        shooting.DoDamage(enemy, HitLocation.LEFT_ARM, 5, ref multiplier, 1, ref hit, ref gone, go);
         Assert.True(hit && gone);
         Assert.Equal((armour, taken), (enemy.m_currentArmLeftArmor, enemy.m_dmgTaken)); // a miss: no damage taken toward the stun
     }

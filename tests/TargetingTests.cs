@@ -58,7 +58,7 @@ public class TargetingTests
             Runtime.Drawn.Where(c => c.Kind == "Label" && c.Style == "body").Select(c => c.Text).OrderBy(t => t));
 
         d.Run("click 640 400");
-        Assert.Equal(HitLocatio.TORSO, me.m_aimedAt[0]);
+        Assert.Equal(HitLocation.TORSO, me.m_aimedAt[0]);
         Assert.Equal(120, me.m_currentActionPoints);
         d.Run("click 900 130");
         Assert.False(me.m_weaponSelected[0]);
@@ -66,7 +66,7 @@ public class TargetingTests
 
         d.Run("click 900 130", "click 640 400", "click back");
         Assert.True(ActionGUI.m_mainMenu);
-        Assert.Equal(HitLocatio.NONE, me.m_aimedAt[0]);
+        Assert.Equal(HitLocation.NONE, me.m_aimedAt[0]);
         Assert.Equal(180, me.m_currentActionPoints);
     }
 

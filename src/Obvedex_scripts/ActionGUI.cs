@@ -22,7 +22,7 @@ public class ActionGUI : MonoBehaviour {
 	int m_lastWeaponSelected = 0;
 	
 	WeaponSlot[] m_weaponSlots;
-	HitLocatio m_aimingAt;
+	HitLocation m_aimingAt;
 	public static Tile m_aimingAtThisTile = new Tile(0, 0);
 	
 	public GUISkin m_skin;
@@ -353,7 +353,7 @@ public class ActionGUI : MonoBehaviour {
 				Vector2 mechPos = new Vector2(Screen.width/2-m_aimingGUITextures[0].width / 2,Screen.height/2-m_aimingGUITextures[0].height/2);
 				Color oldColor = GUI.color;
 				
-				HitLocatio newHitLocation = HitLocatio.NONE;
+				HitLocation newHitLocation = HitLocation.NONE;
 				Vector2 inversedMousePosition = new Vector2(Input.mousePosition.x, Screen.height - Input.mousePosition.y);
 				if(new Rect(mechPos.x, mechPos.y,  m_aimingGUITextures[0].width, m_aimingGUITextures[0].height).Contains(inversedMousePosition))
 				{
@@ -366,22 +366,22 @@ public class ActionGUI : MonoBehaviour {
 							switch(i)
 							{
 								case 3:
-								newHitLocation = HitLocatio.TORSO;
+								newHitLocation = HitLocation.TORSO;
 								break;
 								case 4:
-								newHitLocation = HitLocatio.HEAD;
+								newHitLocation = HitLocation.HEAD;
 								break;
 								case 5:
-								newHitLocation = HitLocatio.LEFT_ARM;
+								newHitLocation = HitLocation.LEFT_ARM;
 								break;
 								case 6:
-								newHitLocation = HitLocatio.LEFT_LEG;
+								newHitLocation = HitLocation.LEFT_LEG;
 								break;
 								case 7:
-								newHitLocation = HitLocatio.RIGHT_ARM;
+								newHitLocation = HitLocation.RIGHT_ARM;
 								break;
 								case 8:
-								newHitLocation = HitLocatio.RIGHT_LEG;
+								newHitLocation = HitLocation.RIGHT_LEG;
 								break;
 							}
 							
@@ -410,30 +410,30 @@ public class ActionGUI : MonoBehaviour {
 				for(int i = 3; i <= 8; i++)
 				{
 					int index = i;
-					HitLocatio currentSlot = HitLocatio.NONE;;
+					HitLocation currentSlot = HitLocation.NONE;;
 					if(i == 3)
 					{
-						currentSlot = HitLocatio.TORSO;
+						currentSlot = HitLocation.TORSO;
 					}
 					else if(i == 4)
 					{
-						currentSlot = HitLocatio.HEAD;
+						currentSlot = HitLocation.HEAD;
 					}
 					else if(i == 5)
 					{
-						currentSlot = HitLocatio.LEFT_ARM;
+						currentSlot = HitLocation.LEFT_ARM;
 					}
 					else if(i == 6)
 					{
-						currentSlot = HitLocatio.LEFT_LEG;
+						currentSlot = HitLocation.LEFT_LEG;
 					}
 					else if(i == 7)
 					{
-						currentSlot = HitLocatio.RIGHT_ARM;
+						currentSlot = HitLocation.RIGHT_ARM;
 					}
 					else if(i == 8)
 					{
-						currentSlot = HitLocatio.RIGHT_LEG;
+						currentSlot = HitLocation.RIGHT_LEG;
 					}
 					
 					if(newHitLocation == currentSlot)
@@ -460,13 +460,13 @@ public class ActionGUI : MonoBehaviour {
 					{
 						if(battle.m_weaponSelected[i] == true)
 						{
-							if(battle.m_aimedAt[i] == HitLocatio.NONE)
+							if(battle.m_aimedAt[i] == HitLocation.NONE)
 							{
 								battle.m_currentActionPoints += battle.m_weaponsSlots[i].m_weapon.m_apCost;
 							}
 							else
 							{
-								battle.m_aimedAt[i] = HitLocatio.NONE;
+								battle.m_aimedAt[i] = HitLocation.NONE;
 								battle.m_currentActionPoints += battle.m_weaponsSlots[i].m_weapon.m_apCost * m_aimedShotModifier;
 							}
 							
@@ -493,7 +493,7 @@ public class ActionGUI : MonoBehaviour {
 						{
 							battle.m_weaponSelected[i] = false;
 							battle.m_weaponUsed[i] = true;
-							battle.m_aimedAt[i] = HitLocatio.NONE;
+							battle.m_aimedAt[i] = HitLocation.NONE;
 						}
 					}
 					m_mainMenu = true;
@@ -605,34 +605,34 @@ public class ActionGUI : MonoBehaviour {
 
 	}
 	
-	void DrawBodySlot(HitLocatio locatio, ref MechStatsBattle battle, Vector2 pos, Texture2D texture, int weaponIndex, ControlObject control)
+	void DrawBodySlot(HitLocation location, ref MechStatsBattle battle, Vector2 pos, Texture2D texture, int weaponIndex, ControlObject control)
 	{
 		float percentage = 0.0f;
 		
 		Vector2 textPos = Vector2.zero;
-		switch(locatio)
+		switch(location)
 		{
-			case HitLocatio.TORSO:
+			case HitLocation.TORSO:
 				percentage = (float)m_enemyStats.m_currentTorsoArmor / (float)m_enemyStats.m_maxTorsoArmor;
 				textPos = new Vector2(Screen.width/2, Screen.height/2-53);
 				break;
-			case HitLocatio.HEAD:
+			case HitLocation.HEAD:
 				percentage = (float)m_enemyStats.m_currentHeadArmor / (float)m_enemyStats.m_maxHeadArmor;
 				textPos = new Vector2(Screen.width/2, Screen.height/2-190);
 				break;
-			case HitLocatio.RIGHT_ARM:
+			case HitLocation.RIGHT_ARM:
 				percentage = (float)m_enemyStats.m_currentArmRightArmor / (float)m_enemyStats.m_maxArmRightArmor;
 				textPos = new Vector2(pos.x + 345, Screen.height/2-150);
 				break;
-			case HitLocatio.LEFT_ARM:
+			case HitLocation.LEFT_ARM:
 				percentage = (float)m_enemyStats.m_currentArmLeftArmor / (float)m_enemyStats.m_maxArmLefArmor;
 				textPos = new Vector2(pos.x + 180, Screen.height/2-150);
 				break;
-			case HitLocatio.RIGHT_LEG:
+			case HitLocation.RIGHT_LEG:
 				percentage = (float)m_enemyStats.m_currentLegRightArmor / (float)m_enemyStats.m_maxLegRightArmor;
 				textPos = new Vector2(pos.x + 345, Screen.height/2+texture.height/4-10);
 				break;
-			case HitLocatio.LEFT_LEG:
+			case HitLocation.LEFT_LEG:
 				percentage = (float)m_enemyStats.m_currentLegLeftArmor / (float)m_enemyStats.m_maxLegLeftArmor;
 				textPos = new Vector2(pos.x + 180, Screen.height/2+texture.height/4-10);
 				break;
@@ -642,27 +642,27 @@ public class ActionGUI : MonoBehaviour {
 		
 		if(m_aiming)
 		{
-			DrawBodyText(textPos, locatio, weaponIndex, control);
+			DrawBodyText(textPos, location, weaponIndex, control);
 		}
 	}
 	
-	void DrawBodyText(Vector2 pos, HitLocatio location, int weaponIndex, ControlObject control)
+	void DrawBodyText(Vector2 pos, HitLocation location, int weaponIndex, ControlObject control)
 	{
 		int bonusFromTargetSpeed = 0;
 		MechStatsBattle myMech = control.m_object.GetComponent<MechStatsBattle>();
 		
 		switch(location)
 		{
-			case HitLocatio.NONE:
+			case HitLocation.NONE:
 			break;
-			case HitLocatio.HEAD:
+			case HitLocation.HEAD:
 				bonusFromTargetSpeed = 20;
 			break;
-			case HitLocatio.LEFT_ARM:
-			case HitLocatio.RIGHT_ARM:
-			case HitLocatio.LEFT_LEG:
-			case HitLocatio.RIGHT_LEG:
-			case HitLocatio.TORSO:
+			case HitLocation.LEFT_ARM:
+			case HitLocation.RIGHT_ARM:
+			case HitLocation.LEFT_LEG:
+			case HitLocation.RIGHT_LEG:
+			case HitLocation.TORSO:
 				bonusFromTargetSpeed = 10;
 			break;
 		}
@@ -676,15 +676,15 @@ public class ActionGUI : MonoBehaviour {
 		
 		switch(location)
 		{
-			case HitLocatio.NONE:
+			case HitLocation.NONE:
 			break;
-			case HitLocatio.HEAD:
+			case HitLocation.HEAD:
 				chance *= 0.4f;
 			break;
-			case HitLocatio.TORSO:
+			case HitLocation.TORSO:
 				chance *= 0.5f;
 			break;
-			case HitLocatio.LEFT_ARM:
+			case HitLocation.LEFT_ARM:
 				if(side == Direction.Left)
 				{
 					chance *= 0.6f;
@@ -698,7 +698,7 @@ public class ActionGUI : MonoBehaviour {
 					chance *= 0.5f;
 				}
 			break;
-			case HitLocatio.LEFT_LEG:
+			case HitLocation.LEFT_LEG:
 				if(side == Direction.Left)
 				{
 					chance *= 0.6f;
@@ -713,7 +713,7 @@ public class ActionGUI : MonoBehaviour {
 				}
 			break;
 			
-			case HitLocatio.RIGHT_ARM:
+			case HitLocation.RIGHT_ARM:
 				if(side == Direction.Left)
 				{
 					chance *= 0.4f;
@@ -727,7 +727,7 @@ public class ActionGUI : MonoBehaviour {
 					chance *= 0.5f;
 				}
 			break;
-			case HitLocatio.RIGHT_LEG:
+			case HitLocation.RIGHT_LEG:
 				if(side == Direction.Left)
 				{
 					chance *= 0.4f;
@@ -797,7 +797,7 @@ public class ActionGUI : MonoBehaviour {
 				boxText = "Not enough AP!";
 				isNotSelectable = true;
 			}
-			else if(mech.m_aimedAt[index] != HitLocatio.NONE 
+			else if(mech.m_aimedAt[index] != HitLocation.NONE 
 					&& mech.m_weaponSelected[index] == true)
 			{
 				boxText = "Aimed at "+mech.m_aimedAt[index];
@@ -846,19 +846,19 @@ public class ActionGUI : MonoBehaviour {
 				// Mouse over shows info
 				if(pos.Contains(inversedMousePosition))
 				{
-					if(mech.m_aimedAt[index] != HitLocatio.NONE)
+					if(mech.m_aimedAt[index] != HitLocation.NONE)
 					{
-						if(mech.m_aimedAt[index] == HitLocatio.HEAD)
+						if(mech.m_aimedAt[index] == HitLocation.HEAD)
 				   			descriptionText = "Aimed at head";
-						else if(mech.m_aimedAt[index] == HitLocatio.TORSO)
+						else if(mech.m_aimedAt[index] == HitLocation.TORSO)
 							descriptionText = "Aimed at torso";
-						else if(mech.m_aimedAt[index] == HitLocatio.LEFT_ARM)
+						else if(mech.m_aimedAt[index] == HitLocation.LEFT_ARM)
 							descriptionText = "Aimed at left arm";
-						else if(mech.m_aimedAt[index] == HitLocatio.LEFT_LEG)
+						else if(mech.m_aimedAt[index] == HitLocation.LEFT_LEG)
 							descriptionText = "Aimed at left leg";
-						else if(mech.m_aimedAt[index] == HitLocatio.RIGHT_ARM)
+						else if(mech.m_aimedAt[index] == HitLocation.RIGHT_ARM)
 							descriptionText = "Aimed at right arm";
-						else if(mech.m_aimedAt[index] == HitLocatio.RIGHT_LEG)
+						else if(mech.m_aimedAt[index] == HitLocation.RIGHT_LEG)
 							descriptionText = "Aimed at right leg";
 					}
 					else
@@ -947,14 +947,14 @@ public class ActionGUI : MonoBehaviour {
 					
 					mech.m_weaponSelected[index] = false;
 					m_aiming = false;
-					if(mech.m_aimedAt[index] == HitLocatio.NONE)
+					if(mech.m_aimedAt[index] == HitLocation.NONE)
 					{
 						mech.m_currentActionPoints += mech.m_weaponsSlots[index].m_weapon.m_apCost;
 					}
 					else
 					{
 						mech.m_currentActionPoints += mech.m_weaponsSlots[index].m_weapon.m_apCost * m_aimedShotModifier;
-						mech.m_aimedAt[index] = HitLocatio.NONE;
+						mech.m_aimedAt[index] = HitLocation.NONE;
 					}
 				}
 			}
@@ -1074,16 +1074,16 @@ public class ActionGUI : MonoBehaviour {
 		int bonusFromTargetSpeed = 0;
 		switch(m_aimingAt)
 		{
-			case HitLocatio.NONE:
+			case HitLocation.NONE:
 			break;
-			case HitLocatio.HEAD:
+			case HitLocation.HEAD:
 				bonusFromTargetSpeed = 20;
 			break;
-			case HitLocatio.LEFT_ARM:
-			case HitLocatio.RIGHT_ARM:
-			case HitLocatio.LEFT_LEG:
-			case HitLocatio.RIGHT_LEG:
-			case HitLocatio.TORSO:
+			case HitLocation.LEFT_ARM:
+			case HitLocation.RIGHT_ARM:
+			case HitLocation.LEFT_LEG:
+			case HitLocation.RIGHT_LEG:
+			case HitLocation.TORSO:
 				bonusFromTargetSpeed = 10;
 			break;
 		}
@@ -1095,22 +1095,22 @@ public class ActionGUI : MonoBehaviour {
 			case Direction.Left:
 				switch(m_aimingAt)
 				{
-				case HitLocatio.HEAD:
+				case HitLocation.HEAD:
 					percentage = (int)(percentage * 0.4f);
 					break;
-				case HitLocatio.TORSO:
+				case HitLocation.TORSO:
 					percentage = (int)(percentage * 0.5f);
 					break;
-				case HitLocatio.LEFT_ARM:
+				case HitLocation.LEFT_ARM:
 					percentage = (int)(percentage * 0.6f);
 					break;
-				case HitLocatio.RIGHT_ARM:
+				case HitLocation.RIGHT_ARM:
 					percentage = (int)(percentage * 0.4f);
 					break;
-				case HitLocatio.LEFT_LEG:
+				case HitLocation.LEFT_LEG:
 					percentage = (int)(percentage * 0.55f);
 					break;
-				case HitLocatio.RIGHT_LEG:
+				case HitLocation.RIGHT_LEG:
 					percentage = (int)(percentage * 0.4f);
 					break;
 				}
@@ -1118,22 +1118,22 @@ public class ActionGUI : MonoBehaviour {
 			case Direction.Right:
 				switch(m_aimingAt)
 				{
-				case HitLocatio.HEAD:
+				case HitLocation.HEAD:
 					percentage = (int)(percentage * 0.4f);
 					break;
-				case HitLocatio.TORSO:
+				case HitLocation.TORSO:
 					percentage = (int)(percentage * 0.5f);
 					break;
-				case HitLocatio.LEFT_ARM:
+				case HitLocation.LEFT_ARM:
 					percentage = (int)(percentage * 0.4f);
 					break;
-				case HitLocatio.RIGHT_ARM:
+				case HitLocation.RIGHT_ARM:
 					percentage = (int)(percentage * 0.6f);
 					break;
-				case HitLocatio.LEFT_LEG:
+				case HitLocation.LEFT_LEG:
 					percentage = (int)(percentage * 0.4f);
 					break;
-				case HitLocatio.RIGHT_LEG:
+				case HitLocation.RIGHT_LEG:
 					percentage = (int)(percentage * 0.55f);
 					break;
 				}
@@ -1141,22 +1141,22 @@ public class ActionGUI : MonoBehaviour {
 			default:
 				switch(m_aimingAt)
 				{
-				case HitLocatio.HEAD:
+				case HitLocation.HEAD:
 					percentage = (int)(percentage * 0.4f);
 					break;
-				case HitLocatio.TORSO:
+				case HitLocation.TORSO:
 					percentage = (int)(percentage * 0.5f);
 					break;
-				case HitLocatio.LEFT_ARM:
+				case HitLocation.LEFT_ARM:
 					percentage = (int)(percentage * 0.5f);
 					break;
-				case HitLocatio.RIGHT_ARM:
+				case HitLocation.RIGHT_ARM:
 					percentage = (int)(percentage * 0.5f);
 					break;
-				case HitLocatio.LEFT_LEG:
+				case HitLocation.LEFT_LEG:
 					percentage = (int)(percentage * 0.5f);
 					break;
-				case HitLocatio.RIGHT_LEG:
+				case HitLocation.RIGHT_LEG:
 					percentage = (int)(percentage * 0.5f);
 					break;
 				}
@@ -1290,58 +1290,58 @@ public class ActionGUI : MonoBehaviour {
 		
 		Color oldColor = GUI.color;
 		
-		DrawInfoSlot(HitLocatio.HEAD, myStats, pos, m_dmgGUITextures[3], 2);
-		DrawInfoSlot(HitLocatio.LEFT_ARM, myStats, pos, m_dmgGUITextures[4], 2);
-		DrawInfoSlot(HitLocatio.LEFT_LEG, myStats, pos, m_dmgGUITextures[5], 2);
-		DrawInfoSlot(HitLocatio.RIGHT_ARM, myStats, pos, m_dmgGUITextures[6], 2);
-		DrawInfoSlot(HitLocatio.RIGHT_LEG, myStats, pos, m_dmgGUITextures[7], 2);
-		DrawInfoSlot(HitLocatio.TORSO, myStats, pos, m_dmgGUITextures[2], 2);
+		DrawInfoSlot(HitLocation.HEAD, myStats, pos, m_dmgGUITextures[3], 2);
+		DrawInfoSlot(HitLocation.LEFT_ARM, myStats, pos, m_dmgGUITextures[4], 2);
+		DrawInfoSlot(HitLocation.LEFT_LEG, myStats, pos, m_dmgGUITextures[5], 2);
+		DrawInfoSlot(HitLocation.RIGHT_ARM, myStats, pos, m_dmgGUITextures[6], 2);
+		DrawInfoSlot(HitLocation.RIGHT_LEG, myStats, pos, m_dmgGUITextures[7], 2);
+		DrawInfoSlot(HitLocation.TORSO, myStats, pos, m_dmgGUITextures[2], 2);
 		
 		GUI.color = oldColor;
 		
 		GUI.DrawTexture(new Rect(pos.x, pos.y, m_dmgGUITextures[1].width/2, m_dmgGUITextures[1].height/2), m_dmgGUITextures[1]);
 	}
 	
-	void DrawInfoSlot(HitLocatio locatio, MechStatsBattle myStats, Vector2 pos, Texture2D texture, int divider)
+	void DrawInfoSlot(HitLocation location, MechStatsBattle myStats, Vector2 pos, Texture2D texture, int divider)
 	{
 		float percentage = 0.0f;
 		Vector2 textPos = Vector2.zero;
 		int curVal = 0;
 		int maxVal = 0;
 		
-		switch(locatio)
+		switch(location)
 		{
-			case HitLocatio.HEAD:
+			case HitLocation.HEAD:
 				percentage = (float)myStats.m_currentHeadArmor / (float)myStats.m_maxHeadArmor;
 				textPos = new Vector2(pos.x + 50, pos.y + 10);
 				curVal = (int)(myStats.m_currentHeadArmor);
 				maxVal = (int)(myStats.m_maxHeadArmor);
 				break;
-			case HitLocatio.RIGHT_ARM:
+			case HitLocation.RIGHT_ARM:
 			percentage = (float)myStats.m_currentArmRightArmor / (float)myStats.m_maxArmRightArmor;
 				textPos = new Vector2(pos.x + 88, pos.y + 26);
 				curVal = (int)(myStats.m_currentArmRightArmor);
 				maxVal = (int)(myStats.m_maxArmRightArmor);
 				break;
-			case HitLocatio.LEFT_ARM:
+			case HitLocation.LEFT_ARM:
 				percentage = (float)myStats.m_currentArmLeftArmor / (float)myStats.m_maxArmLefArmor;
 				textPos = new Vector2(pos.x + 15, pos.y + 26);
 				curVal = (int)(myStats.m_currentArmLeftArmor);
 				maxVal = (int)(myStats.m_maxArmLefArmor);
 				break;
-			case HitLocatio.RIGHT_LEG:
+			case HitLocation.RIGHT_LEG:
 				percentage = (float)myStats.m_currentLegRightArmor / (float)myStats.m_maxLegRightArmor;
 				textPos = new Vector2(pos.x + 88, pos.y + 223);
 				curVal = (int)(myStats.m_currentLegRightArmor);
 				maxVal = (int)(myStats.m_maxLegRightArmor);
 				break;
-			case HitLocatio.LEFT_LEG:
+			case HitLocation.LEFT_LEG:
 				percentage = (float)myStats.m_currentLegLeftArmor / (float)myStats.m_maxLegLeftArmor;
 				textPos = new Vector2(pos.x + 15, pos.y + 223);
 				curVal = (int)(myStats.m_currentLegLeftArmor);
 				maxVal = (int)(myStats.m_maxLegLeftArmor);
 				break;
-			case HitLocatio.TORSO:
+			case HitLocation.TORSO:
 				percentage = (float)myStats.m_currentTorsoArmor / (float)myStats.m_maxTorsoArmor;
 				textPos = new Vector2(pos.x + 50, pos.y + 77);
 				curVal = (int)(myStats.m_currentTorsoArmor);

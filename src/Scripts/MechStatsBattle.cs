@@ -18,7 +18,7 @@ public class MechStatsBattle : MonoBehaviour
     public WeaponSlot[] m_weaponsSlots = new WeaponSlot[4];
     public bool[] m_weaponSelected = new bool[4];
     public bool[] m_weaponUsed = new bool[4];
-    public HitLocatio[] m_aimedAt = new HitLocatio[4];
+    public HitLocation[] m_aimedAt = new HitLocation[4];
     public int m_maxHeadArmor;
     public int m_currentHeadArmor;
     public int m_maxTorsoArmor;

@@ -159,10 +159,10 @@ public partial class ShootingScript : MonoBehaviour {
 
                 switch(myStats.m_aimedAt[iWeapon])
                 {
-                    case HitLocatio.NONE:
+                    case HitLocation.NONE:
                         aimModifier = 0;
                         break;
-                    case HitLocatio.HEAD:
+                    case HitLocation.HEAD:
                         aimModifier = 20;
                         break;
                     default:
@@ -217,25 +217,25 @@ public partial class ShootingScript : MonoBehaviour {
                             {
                                 switch (myStats.m_aimedAt[iWeapon])
                                 {
-                                    case HitLocatio.NONE:
+                                    case HitLocation.NONE:
                                         intake.Init(5, 35, 53, 71, 85, 99);
                                         break;
-                                    case HitLocatio.HEAD:
+                                    case HitLocation.HEAD:
                                         intake.Init(40, 60, 71, 82, 90, 98);
                                         break;
-                                    case HitLocatio.TORSO:
+                                    case HitLocation.TORSO:
                                         intake.Init(5, 55, 69, 83, 91, 99);
                                         break;
-                                    case HitLocatio.LEFT_ARM:
+                                    case HitLocation.LEFT_ARM:
                                         intake.Init(5, 25, 75, 80, 92, 99);
                                         break;
-                                    case HitLocatio.RIGHT_ARM:
+                                    case HitLocation.RIGHT_ARM:
                                         intake.Init(5, 25, 30, 80, 87, 99);
                                         break;
-                                    case HitLocatio.LEFT_LEG:
+                                    case HitLocation.LEFT_LEG:
                                         intake.Init(5, 25, 34, 39, 89, 99);
                                         break;
-                                    case HitLocatio.RIGHT_LEG:
+                                    case HitLocation.RIGHT_LEG:
                                         intake.Init(5, 25, 30, 39, 49, 99);
                                         break;	
                                     }
@@ -246,25 +246,25 @@ public partial class ShootingScript : MonoBehaviour {
                                 {
                                     switch (myStats.m_aimedAt[iWeapon])
                                     {
-                                        case HitLocatio.NONE:
+                                        case HitLocation.NONE:
                                             intake.Init(5, 35, 44, 67, 74, 99);
                                             break;
-                                        case HitLocatio.HEAD:
+                                        case HitLocation.HEAD:
                                             intake.Init(40, 60, 66, 82, 86, 98);
                                             break;
-                                        case HitLocatio.TORSO:
+                                        case HitLocation.TORSO:
                                             intake.Init(5, 55, 62, 83, 87, 99);
                                             break;
-                                        case HitLocatio.LEFT_ARM:
+                                        case HitLocation.LEFT_ARM:
                                             intake.Init(3, 25, 65, 80, 91, 99);
                                             break;
-                                        case HitLocatio.RIGHT_ARM:
+                                        case HitLocation.RIGHT_ARM:
                                             intake.Init(3, 25, 30, 90, 93, 99);
                                             break;
-                                        case HitLocatio.LEFT_LEG:
+                                        case HitLocation.LEFT_LEG:
                                             intake.Init(1, 21, 28, 39, 79, 99);
                                             break;
-                                        case HitLocatio.RIGHT_LEG:
+                                        case HitLocation.RIGHT_LEG:
                                             intake.Init(1, 21, 23, 39, 44, 99);
                                             break;	
                                     }
@@ -274,25 +274,25 @@ public partial class ShootingScript : MonoBehaviour {
                                 {
                                     switch (myStats.m_aimedAt[iWeapon])
                                     {
-                                        case HitLocatio.NONE:
+                                        case HitLocation.NONE:
                                             intake.Init(5, 35, 58, 67, 92, 99);
                                             break;
-                                        case HitLocatio.HEAD:
+                                        case HitLocation.HEAD:
                                             intake.Init(40, 60, 76, 82, 94, 98);
                                             break;
-                                        case HitLocatio.TORSO:
+                                        case HitLocation.TORSO:
                                             intake.Init(5, 55, 76, 83, 95, 99);
                                             break;
-                                        case HitLocatio.LEFT_ARM:
+                                        case HitLocation.LEFT_ARM:
                                             intake.Init(3, 25, 85, 90, 96, 99);
                                             break;
-                                        case HitLocatio.RIGHT_ARM:
+                                        case HitLocation.RIGHT_ARM:
                                             intake.Init(3, 25, 40, 80, 91, 99);
                                             break;
-                                        case HitLocatio.LEFT_LEG:
+                                        case HitLocation.LEFT_LEG:
                                             intake.Init(1, 21, 37, 39, 94, 99);
                                             break;
-                                        case HitLocatio.RIGHT_LEG:
+                                        case HitLocation.RIGHT_LEG:
                                             intake.Init(1, 21, 28, 39, 59, 99);
                                             break;
                                     }
@@ -625,15 +625,15 @@ public partial class ShootingScript : MonoBehaviour {
         }
     }
 
-    public void DoDamage(MechStatsBattle mechStat, HitLocatio locatio, int damage, ref int multiplier, int behindMultip, ref bool hit, ref bool destroyed, GameObject mech)
+    public void DoDamage(MechStatsBattle mechStat, HitLocation location, int damage, ref int multiplier, int behindMultip, ref bool hit, ref bool destroyed, GameObject mech)
     {
         string text = string.Empty;
 
         int dmg = damage * multiplier * behindMultip;
 
-        switch (locatio)
+        switch (location)
         {
-            case HitLocatio.HEAD:
+            case HitLocation.HEAD:
                 if (mechStat.m_currentHeadArmor > 0)
                 {
                     mechStat.m_currentHeadArmor -= dmg;
@@ -648,7 +648,7 @@ public partial class ShootingScript : MonoBehaviour {
                 }
                 hit = true;
                 break;
-            case HitLocatio.TORSO:
+            case HitLocation.TORSO:
                 if (mechStat.m_currentTorsoArmor > 0)
                 {
                     mechStat.m_currentTorsoArmor -= dmg;
@@ -670,7 +670,7 @@ public partial class ShootingScript : MonoBehaviour {
                     m_queueStats    = mechStat;
                 }
                 break;
-            case HitLocatio.LEFT_ARM:
+            case HitLocation.LEFT_ARM:
                 if (mechStat.m_currentArmLeftArmor > 0)
                 {
                     mechStat.m_currentArmLeftArmor -= dmg;
@@ -695,7 +695,7 @@ public partial class ShootingScript : MonoBehaviour {
                 }
                 hit = true;
                 break;
-            case HitLocatio.RIGHT_ARM:
+            case HitLocation.RIGHT_ARM:
                 if (mechStat.m_currentArmRightArmor > 0)
                 {
                     mechStat.m_currentArmRightArmor -= dmg;
@@ -717,7 +717,7 @@ public partial class ShootingScript : MonoBehaviour {
                 }
                 hit = true;
                 break;
-            case HitLocatio.LEFT_LEG:
+            case HitLocation.LEFT_LEG:
                 if (mechStat.m_currentLegLeftArmor > 0)
                 {
                     mechStat.m_currentLegLeftArmor -= dmg;
@@ -739,7 +739,7 @@ public partial class ShootingScript : MonoBehaviour {
                     m_queueStats    = mechStat;
                 }
                 break;
-            case HitLocatio.RIGHT_LEG:
+            case HitLocation.RIGHT_LEG:
                 if (mechStat.m_currentLegRightArmor > 0)
                 {
                     mechStat.m_currentLegRightArmor -= dmg;
@@ -761,7 +761,7 @@ public partial class ShootingScript : MonoBehaviour {
                     m_queueStats    = mechStat;
                 }
                 break;
-            case HitLocatio.CRIT:
+            case HitLocation.CRIT:
                 multiplier = multiplier + 1;
                 if (DebugGUI.debugON)
                 {
@@ -845,34 +845,34 @@ public partial class ShootingScript : MonoBehaviour {
         ActionGUI.m_victory = victory;
     }
 
-    public HitLocatio CheckHitLocation(int val, CheckHitLocIntake intake)
+    public HitLocation CheckHitLocation(int val, CheckHitLocIntake intake)
     {
         if (val <= intake.Head)
         {
-            return (HitLocatio.HEAD);
+            return (HitLocation.HEAD);
         }
         if (val <= intake.Torso)
         {
-            return (HitLocatio.TORSO);
+            return (HitLocation.TORSO);
         }
         if (val <= intake.LeftArm)
         {
-            return (HitLocatio.LEFT_ARM);
+            return (HitLocation.LEFT_ARM);
         }
         if (val <= intake.RightArm)
         {
-            return (HitLocatio.RIGHT_ARM);
+            return (HitLocation.RIGHT_ARM);
         }
         if (val <= intake.LeftLeg)
         {
-            return (HitLocatio.LEFT_LEG);
+            return (HitLocation.LEFT_LEG);
         }
         if (val <= intake.RightLeg)
         {
-            return (HitLocatio.RIGHT_LEG);
+            return (HitLocation.RIGHT_LEG);
         }
         Debug.Log("CRIT");
-        return (HitLocatio.CRIT);
+        return (HitLocation.CRIT);
     }
 
     void DropArm(string a_name,GameObject mech)

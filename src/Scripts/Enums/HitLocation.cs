@@ -1,6 +1,6 @@
 using UnityEngine;
 [System.Serializable]
-public  enum HitLocatio
+public  enum HitLocation
 {
 	NONE,
 	HEAD,
