@@ -774,13 +774,13 @@ public class ActionGUI : MonoBehaviour {
 				boxText = "Weapon used!";
 				isNotSelectable = true;
 			}			
-			else if(mech.m_weaponsSlots[index].m_slotLocatio == 1 
+			else if(mech.m_weaponsSlots[index].m_slotLocation == 1 
 				&& mech.m_currentArmLeftArmor <= 0)
 			{
 				boxText = "Destroyed!";
 				isNotSelectable = true;
 			}
-			else if(mech.m_weaponsSlots[index].m_slotLocatio == 0 
+			else if(mech.m_weaponsSlots[index].m_slotLocation == 0 
 				&& mech.m_currentArmRightArmor <= 0)
 			{
 				boxText = "Destroyed!";
@@ -963,9 +963,9 @@ public class ActionGUI : MonoBehaviour {
 	
 	bool OnRange(MechStatsBattle mech, int index)
 	{
-		if(m_weaponSlots[index].m_slotLocatio == 1 
+		if(m_weaponSlots[index].m_slotLocation == 1 
 			&& mech.m_currentArmLeftArmor <= 0
-				|| (m_weaponSlots[index].m_slotLocatio == 0 
+				|| (m_weaponSlots[index].m_slotLocation == 0 
 					&& mech.m_currentArmRightArmor <= 0))
 			return false;
 		

@@ -31,19 +31,19 @@ public class MechClass : MonoBehaviour
             m_type1.m_weaponsSlots[0] = new WeaponSlot();
             m_type1.m_weaponsSlots[0].m_slotStatus = 1;
             m_type1.m_weaponsSlots[0].m_slotType = 2;
-            m_type1.m_weaponsSlots[0].m_slotLocatio = 4;
+            m_type1.m_weaponsSlots[0].m_slotLocation = 4;
             m_type1.m_weaponsSlots[0].m_weapon.m_name = string.Empty;
 
             m_type1.m_weaponsSlots[1] = new WeaponSlot();
             m_type1.m_weaponsSlots[1].m_slotStatus = 2;
             m_type1.m_weaponsSlots[1].m_slotType = 6;
-            m_type1.m_weaponsSlots[1].m_slotLocatio = 0;
+            m_type1.m_weaponsSlots[1].m_slotLocation = 0;
             m_type1.m_weaponsSlots[1].m_weapon.m_name = string.Empty;
             
             m_type1.m_weaponsSlots[2] = new WeaponSlot();
             m_type1.m_weaponsSlots[2].m_slotStatus = 2;
             m_type1.m_weaponsSlots[2].m_slotType = 6;
-            m_type1.m_weaponsSlots[2].m_slotLocatio = 1;
+            m_type1.m_weaponsSlots[2].m_slotLocation = 1;
             m_type1.m_weaponsSlots[2].m_weapon.m_name = string.Empty;
 
             m_type1.m_weaponsSlots[3] = new WeaponSlot();
@@ -57,12 +57,12 @@ public class MechClass : MonoBehaviour
             m_type2.m_weaponsSlots[0] = new WeaponSlot();
             m_type2.m_weaponsSlots[0].m_slotStatus = 1;
             m_type2.m_weaponsSlots[0].m_slotType = 6;
-            m_type2.m_weaponsSlots[0].m_slotLocatio = 2;
+            m_type2.m_weaponsSlots[0].m_slotLocation = 2;
             m_type2.m_weaponsSlots[0].m_weapon.m_name = string.Empty;
             m_type2.m_weaponsSlots[1] = new WeaponSlot();
             m_type2.m_weaponsSlots[1].m_slotStatus = 1;
             m_type2.m_weaponsSlots[1].m_slotType = 6;
-            m_type2.m_weaponsSlots[1].m_slotLocatio = 0;
+            m_type2.m_weaponsSlots[1].m_slotLocation = 0;
             m_type2.m_weaponsSlots[1].m_weapon.m_name = string.Empty;
             m_type2.m_weaponsSlots[2] = new WeaponSlot();
             m_type2.m_weaponsSlots[2].m_slotStatus = 0;
@@ -78,17 +78,17 @@ public class MechClass : MonoBehaviour
             m_type3.m_weaponsSlots[0] = new WeaponSlot();
             m_type3.m_weaponsSlots[0].m_slotStatus = 1;
             m_type3.m_weaponsSlots[0].m_slotType = 6;
-            m_type3.m_weaponsSlots[0].m_slotLocatio = 0;
+            m_type3.m_weaponsSlots[0].m_slotLocation = 0;
             m_type3.m_weaponsSlots[0].m_weapon.m_name = string.Empty;
             m_type3.m_weaponsSlots[1] = new WeaponSlot();
             m_type3.m_weaponsSlots[1].m_slotStatus = 1;
             m_type3.m_weaponsSlots[1].m_slotType = 6;
-            m_type3.m_weaponsSlots[1].m_slotLocatio = 1;
+            m_type3.m_weaponsSlots[1].m_slotLocation = 1;
             m_type3.m_weaponsSlots[1].m_weapon.m_name = string.Empty;
             m_type3.m_weaponsSlots[2] = new WeaponSlot();
             m_type3.m_weaponsSlots[2].m_slotStatus = 2;
             m_type3.m_weaponsSlots[2].m_slotType = 2;
-            m_type3.m_weaponsSlots[2].m_slotLocatio = 2;
+            m_type3.m_weaponsSlots[2].m_slotLocation = 2;
             m_type3.m_weaponsSlots[2].m_weapon.m_name = string.Empty;
             m_type3.m_weaponsSlots[3] = new WeaponSlot();
             m_type3.m_weaponsSlots[3].m_slotStatus = 0;
@@ -101,22 +101,22 @@ public class MechClass : MonoBehaviour
             m_type4.m_weaponsSlots[0] = new WeaponSlot();
             m_type4.m_weaponsSlots[0].m_slotStatus = 1;
             m_type4.m_weaponsSlots[0].m_slotType = 2;
-            m_type4.m_weaponsSlots[0].m_slotLocatio = 3;
+            m_type4.m_weaponsSlots[0].m_slotLocation = 3;
             m_type4.m_weaponsSlots[0].m_weapon.m_name = string.Empty;
             m_type4.m_weaponsSlots[1] = new WeaponSlot();
             m_type4.m_weaponsSlots[1].m_slotStatus = 1;
             m_type4.m_weaponsSlots[1].m_slotType = 2;
-            m_type4.m_weaponsSlots[1].m_slotLocatio = 2;
+            m_type4.m_weaponsSlots[1].m_slotLocation = 2;
             m_type4.m_weaponsSlots[1].m_weapon.m_name = string.Empty;
             m_type4.m_weaponsSlots[2] = new WeaponSlot();
             m_type4.m_weaponsSlots[2].m_slotStatus = 2;
             m_type4.m_weaponsSlots[2].m_slotType = 6;
-            m_type4.m_weaponsSlots[2].m_slotLocatio = 0;
+            m_type4.m_weaponsSlots[2].m_slotLocation = 0;
             m_type4.m_weaponsSlots[2].m_weapon.m_name = string.Empty;
             m_type4.m_weaponsSlots[3] = new WeaponSlot();
             m_type4.m_weaponsSlots[3].m_slotStatus = 2;
             m_type4.m_weaponsSlots[3].m_slotType = 6;
-            m_type4.m_weaponsSlots[3].m_slotLocatio = 1;
+            m_type4.m_weaponsSlots[3].m_slotLocation = 1;
             m_type4.m_weaponsSlots[3].m_weapon.m_name = string.Empty;
 
             m_type5 = new MechType();
@@ -126,22 +126,22 @@ public class MechClass : MonoBehaviour
             m_type5.m_weaponsSlots[0] = new WeaponSlot();
             m_type5.m_weaponsSlots[0].m_slotStatus = 1;
             m_type5.m_weaponsSlots[0].m_slotType = 6;
-            m_type5.m_weaponsSlots[0].m_slotLocatio = 0;
+            m_type5.m_weaponsSlots[0].m_slotLocation = 0;
             m_type5.m_weaponsSlots[0].m_weapon.m_name = string.Empty;
             m_type5.m_weaponsSlots[1] = new WeaponSlot();
             m_type5.m_weaponsSlots[1].m_slotStatus = 1;
             m_type5.m_weaponsSlots[1].m_slotType = 6;
-            m_type5.m_weaponsSlots[1].m_slotLocatio = 1;
+            m_type5.m_weaponsSlots[1].m_slotLocation = 1;
             m_type5.m_weaponsSlots[1].m_weapon.m_name = string.Empty;
             m_type5.m_weaponsSlots[2] = new WeaponSlot();
             m_type5.m_weaponsSlots[2].m_slotStatus = 1;
             m_type5.m_weaponsSlots[2].m_slotType = 2;
-            m_type5.m_weaponsSlots[2].m_slotLocatio = 2;
+            m_type5.m_weaponsSlots[2].m_slotLocation = 2;
             m_type5.m_weaponsSlots[2].m_weapon.m_name = string.Empty;
             m_type5.m_weaponsSlots[3] = new WeaponSlot();
             m_type5.m_weaponsSlots[3].m_slotStatus = 2;
             m_type5.m_weaponsSlots[3].m_slotType = 2;
-            m_type5.m_weaponsSlots[3].m_slotLocatio = 3;
+            m_type5.m_weaponsSlots[3].m_slotLocation = 3;
             m_type5.m_weaponsSlots[3].m_weapon.m_name = string.Empty;
             initialized = true;
         }
@@ -194,7 +194,7 @@ public class WeaponSlot //A weapon slot with it's current slot and the weapon it
 {
     public int m_slotStatus;
     public int m_slotType;                  //TO lazy to make generic
-    public int m_slotLocatio;
+    public int m_slotLocation;
     public WeaponStruct m_weapon;
     
     public WeaponSlot()
@@ -202,11 +202,11 @@ public class WeaponSlot //A weapon slot with it's current slot and the weapon it
         m_weapon = new WeaponStruct();        
         m_slotStatus = 1;
         m_slotType = 3;
-        m_slotLocatio = 1;
+        m_slotLocation = 1;
     }
     public WeaponSlot Copy()
     {
-        WeaponSlot newSlot = new WeaponSlot() { m_weapon = m_weapon.Copy(), m_slotStatus = m_slotStatus, m_slotType = m_slotType, m_slotLocatio = m_slotLocatio };
+        WeaponSlot newSlot = new WeaponSlot() { m_weapon = m_weapon.Copy(), m_slotStatus = m_slotStatus, m_slotType = m_slotType, m_slotLocation = m_slotLocation };
         return newSlot;
     }
 }

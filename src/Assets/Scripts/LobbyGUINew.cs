@@ -333,7 +333,7 @@ public class LobbyGUINew : MonoBehaviour
 			{
 				if(m_customizableMech[0].m_classInfo.m_weaponsSlots[i].m_slotStatus != (int)SlotStatus.NOT_IN_USE)
 				{
-					switch(m_customizableMech[0].m_classInfo.m_weaponsSlots[i].m_slotLocatio)
+					switch(m_customizableMech[0].m_classInfo.m_weaponsSlots[i].m_slotLocation)
 					{
 					// head location
 					case (int)SlotLocation.HEAD:
