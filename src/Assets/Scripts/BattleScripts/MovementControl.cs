@@ -124,7 +124,6 @@ public class MovementControl : MonoBehaviour {
                                 MoveToTile mt = m_controlObject.m_object.GetComponent<MoveToTile>();
                                 mt.JumpTo(node);
                                 MechStatsBattle mechStats = m_controlObject.m_object.GetComponent<MechStatsBattle>();
-                                mechStats = m_controlObject.m_object.GetComponent<MechStatsBattle>();
                                 mechStats.m_currentActionPoints -= (int)(node.TotalJumpCost * mechStats.m_movementCost + 0.99f);
                                 m_controlObject.StartMoving();
                                 m_moving = true;
@@ -140,7 +139,6 @@ public class MovementControl : MonoBehaviour {
                                 MoveToTile mt = m_controlObject.m_object.GetComponent<MoveToTile>();
                                 mt.MoveTo(node);
                                 MechStatsBattle mechStats = m_controlObject.m_object.GetComponent<MechStatsBattle>();
-                                mechStats = m_controlObject.m_object.GetComponent<MechStatsBattle>();
                                 mechStats.m_currentActionPoints -= (int)(node.G * mechStats.m_movementCost + 0.99f);
                                 m_controlObject.StartMoving();
                                 m_moving = true;
@@ -199,7 +197,6 @@ public class MovementControl : MonoBehaviour {
     public void SwitchJumpMode()
     {
         MechStatsBattle mechStats = m_controlObject.m_object.GetComponent<MechStatsBattle>();
-        mechStats = m_controlObject.m_object.GetComponent<MechStatsBattle>();
         SoundHandler sh = Camera.mainCamera.GetComponent<SoundHandler>();
         if (mechStats.m_jumpCooldownTurns == 0)
         {
