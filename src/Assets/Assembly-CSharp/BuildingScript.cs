@@ -105,7 +105,7 @@ public class BuildingScript : MonoBehaviour
                 Vector3 offset = t.position;
 
                 int height = Mathf.CeilToInt(minHeight + offset.y);
-                height = (int)Mathf.CeilToInt(height / 4.0f - 0.25f);
+                height = Mathf.CeilToInt(height / 4.0f - 0.25f);
 
                 Vector2 center = (min + max) / 2.0f;
                 Tile tilePoint = new Tile((int)((center.x + m_size.X / 2 * 8) / 8), (int)((center.y + m_size.Y / 2 * 8) / 8));

@@ -1314,38 +1314,38 @@ public class ActionGUI : MonoBehaviour {
 			case HitLocation.HEAD:
 				percentage = (float)myStats.m_currentHeadArmor / (float)myStats.m_maxHeadArmor;
 				textPos = new Vector2(pos.x + 50, pos.y + 10);
-				curVal = (int)(myStats.m_currentHeadArmor);
-				maxVal = (int)(myStats.m_maxHeadArmor);
+				curVal = myStats.m_currentHeadArmor;
+				maxVal = myStats.m_maxHeadArmor;
 				break;
 			case HitLocation.RIGHT_ARM:
 			percentage = (float)myStats.m_currentArmRightArmor / (float)myStats.m_maxArmRightArmor;
 				textPos = new Vector2(pos.x + 88, pos.y + 26);
-				curVal = (int)(myStats.m_currentArmRightArmor);
-				maxVal = (int)(myStats.m_maxArmRightArmor);
+				curVal = myStats.m_currentArmRightArmor;
+				maxVal = myStats.m_maxArmRightArmor;
 				break;
 			case HitLocation.LEFT_ARM:
 				percentage = (float)myStats.m_currentArmLeftArmor / (float)myStats.m_maxArmLefArmor;
 				textPos = new Vector2(pos.x + 15, pos.y + 26);
-				curVal = (int)(myStats.m_currentArmLeftArmor);
-				maxVal = (int)(myStats.m_maxArmLefArmor);
+				curVal = myStats.m_currentArmLeftArmor;
+				maxVal = myStats.m_maxArmLefArmor;
 				break;
 			case HitLocation.RIGHT_LEG:
 				percentage = (float)myStats.m_currentLegRightArmor / (float)myStats.m_maxLegRightArmor;
 				textPos = new Vector2(pos.x + 88, pos.y + 223);
-				curVal = (int)(myStats.m_currentLegRightArmor);
-				maxVal = (int)(myStats.m_maxLegRightArmor);
+				curVal = myStats.m_currentLegRightArmor;
+				maxVal = myStats.m_maxLegRightArmor;
 				break;
 			case HitLocation.LEFT_LEG:
 				percentage = (float)myStats.m_currentLegLeftArmor / (float)myStats.m_maxLegLeftArmor;
 				textPos = new Vector2(pos.x + 15, pos.y + 223);
-				curVal = (int)(myStats.m_currentLegLeftArmor);
-				maxVal = (int)(myStats.m_maxLegLeftArmor);
+				curVal = myStats.m_currentLegLeftArmor;
+				maxVal = myStats.m_maxLegLeftArmor;
 				break;
 			case HitLocation.TORSO:
 				percentage = (float)myStats.m_currentTorsoArmor / (float)myStats.m_maxTorsoArmor;
 				textPos = new Vector2(pos.x + 50, pos.y + 77);
-				curVal = (int)(myStats.m_currentTorsoArmor);
-				maxVal = (int)(myStats.m_maxTorsoArmor);
+				curVal = myStats.m_currentTorsoArmor;
+				maxVal = myStats.m_maxTorsoArmor;
 				break;
 		}
 		
