@@ -105,10 +105,10 @@ public class BuildingScript : MonoBehaviour
                 Vector3 offset = t.position;
 
                 int height = Mathf.CeilToInt(minHeight + offset.y);
-                height = Mathf.CeilToInt(height / 4.0f - 0.25f);
+                height = Mathf.CeilToInt(height / LevelData.gridHeight - 0.25f);
 
                 Vector2 center = (min + max) / 2.0f;
-                Tile tilePoint = new Tile((int)((center.x + m_size.X / 2 * 8) / 8), (int)((center.y + m_size.Y / 2 * 8) / 8));
+                Tile tilePoint = new Tile((int)((center.x + m_size.X / 2 * LevelData.gridSize) / LevelData.gridSize), (int)((center.y + m_size.Y / 2 * LevelData.gridSize) / LevelData.gridSize));
 
                 tilePoint.Y = this.m_size.Y - 1 - tilePoint.Y;
 
@@ -124,11 +124,11 @@ public class BuildingScript : MonoBehaviour
                 GameObject obj = mp.Script.m_meshRenderers[tilePoint.X, tilePoint.Y].gameObject;
                 GridRenderer rend = mp.Script.m_gridRenderers[tilePoint.X, tilePoint.Y];
 
-                obj.transform.position = new Vector3(obj.transform.position.x, (float)height * 4 + 0.1f, obj.transform.position.z);
+                obj.transform.position = new Vector3(obj.transform.position.x, height * LevelData.gridHeight + 0.1f, obj.transform.position.z);
 
                 for (int i = 0; i < rend.GetVertexCount(); ++i)
                 {
-                    rend.SetPosition(i, new Vector3(rend.GetPosition(i).x, (float)height * 4 + 0.1f, rend.GetPosition(i).z));
+                    rend.SetPosition(i, new Vector3(rend.GetPosition(i).x, height * LevelData.gridHeight + 0.1f, rend.GetPosition(i).z));
                 }
                 MeshRenderer r = t.GetComponent<MeshRenderer>();
                 r.enabled = false;
@@ -205,13 +205,13 @@ public class BuildingScript : MonoBehaviour
         GameObject gLevelData = GameObject.FindGameObjectWithTag("Level");
         LevelData scLevelData = gLevelData.GetComponent(typeof(LevelData)) as LevelData;
 
-        m_center = new Vector3((m_size.X - 1) * 4, 0, (m_size.Y - 1) * 4);
+        m_center = new Vector3((m_size.X - 1) * LevelData.gridHalfSize, 0, (m_size.Y - 1) * LevelData.gridHalfSize);
 
         Tile snapPos = scLevelData.PositionToTile((transform.position - m_center));
         Vector3 pos = scLevelData.TileToPosition(snapPos) + m_center;
 
         TileData data = scLevelData.GetTileData(snapPos);
-        pos.y = data.Height * (float)4;
+        pos.y = data.Height * LevelData.gridHeight;
 
         transform.position = pos;
 

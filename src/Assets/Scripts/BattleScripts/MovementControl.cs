@@ -58,7 +58,7 @@ public class MovementControl : MonoBehaviour {
                                     if (availableDirs[i])
                                     {
                                         m_arrows[i] = (GameObject)Instantiate(m_arrow,
-                                        vec3 + new Vector3(0, td.BHeight*4+0.5f, 0),
+                                        vec3 + new Vector3(0, td.BHeight*LevelData.gridHeight+0.5f, 0),
                                         Quaternion.AngleAxis(180.0f + 90.0f * i, new Vector3(0, 1, 0)));
                                         m_arrows[i].transform.Translate(new Vector3(0, 0, -2.5f));
                                         m_arrowExists = true;

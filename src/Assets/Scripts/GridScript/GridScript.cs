@@ -162,14 +162,14 @@ public class GridScript : MonoBehaviour
 							if (dimensions.x <= 8.1f && dimensions.y <= 8.1f)
 							{
 								int height = Mathf.CeilToInt((max.z + min.z) * 0.5f + child.position.y);
-								int row = Mathf.CeilToInt(height / 4f - 0.25f);
+								int row = Mathf.CeilToInt(height / LevelData.gridHeight - 0.25f);
 								Vector2 positions = (min + max) * 0.5f;
 								float radius = positions.magnitude;
 								float rotation1 = (Mathf.Atan2(positions.y * -1, positions.x)) - angle;
 								positions.x = Mathf.Cos(rotation1);
 								positions.y = Mathf.Sin(rotation1);
 								positions *= radius;
-								Tile tile = new Tile((int)((positions.x + 16) / 8), (int)((positions.y + 16) / 8));
+								Tile tile = new Tile((int)((positions.x + 16) / LevelData.gridSize), (int)((positions.y + 16) / LevelData.gridSize));
 								m_grid[tile.X, tile.Y] = child;
 								m_tileData[tile.X, tile.Y] = new TileData();
 								m_tileData[tile.X, tile.Y].upLeft = min90.z + child.position.y;

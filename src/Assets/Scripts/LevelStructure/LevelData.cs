@@ -79,8 +79,8 @@ public class LevelData : MonoBehaviour
 			rect.width = Mathf.Max(rect.width, r.x + r.width);
 			rect.height = Mathf.Max(rect.height, r.y + r.height);
 		}
-		m_levelWidth = (int)((rect.width - rect.x) / 8 + 0.5f);
-		m_levelHeight = (int)((rect.height - rect.y) / 8 + 0.5f);
+		m_levelWidth = (int)((rect.width - rect.x) / gridSize + 0.5f);
+		m_levelHeight = (int)((rect.height - rect.y) / gridSize + 0.5f);
 		m_zeroX = rect.x;
 		m_zeroY = rect.y;
 		m_mapParts = new MapPart[m_levelWidth / 4, m_levelHeight / 4];
