@@ -24,15 +24,15 @@ public class MenuAlgorithms : MonoBehaviour
         {
             BV1 = CalculateWeaponBV(mech.m_classInfo.m_weaponsSlots[0].m_weapon);
         }
-        if (mech.m_classInfo.m_weaponsSlots[1].m_slotStatus != 0)
+        if (mech.m_classInfo.m_weaponsSlots[1].m_slotStatus != (int)SlotStatus.NOT_IN_USE)
         {
             BV2 = CalculateWeaponBV(mech.m_classInfo.m_weaponsSlots[1].m_weapon);
         }
-        if (mech.m_classInfo.m_weaponsSlots[2].m_slotStatus != 0)
+        if (mech.m_classInfo.m_weaponsSlots[2].m_slotStatus != (int)SlotStatus.NOT_IN_USE)
         {
             BV3 = CalculateWeaponBV(mech.m_classInfo.m_weaponsSlots[2].m_weapon);
         }
-        if (mech.m_classInfo.m_weaponsSlots[3].m_slotStatus != 0)
+        if (mech.m_classInfo.m_weaponsSlots[3].m_slotStatus != (int)SlotStatus.NOT_IN_USE)
         {
             BV4 = CalculateWeaponBV(mech.m_classInfo.m_weaponsSlots[3].m_weapon);
         }

@@ -284,11 +284,11 @@ public class ControlObject : MonoBehaviour {
         for (int i = 0; i < 4; i++) {
             if (BattleStats.m_weaponsSlots[i].m_weapon.m_name.Length > 0) {
                 bool weaponCheck = false;
-                if(BattleStats.m_weaponsSlots[i].m_slotLocation == 1 && BattleStats.m_currentArmLeftArmor > 0) {
+                if(BattleStats.m_weaponsSlots[i].m_slotLocation == (int)SlotLocation.LEFT_ARM && BattleStats.m_currentArmLeftArmor > 0) {
                     weaponCheck = true;
-                } else if(BattleStats.m_weaponsSlots[i].m_slotLocation == 0 && BattleStats.m_currentArmRightArmor > 0) {
+                } else if(BattleStats.m_weaponsSlots[i].m_slotLocation == (int)SlotLocation.RIGHT_ARM && BattleStats.m_currentArmRightArmor > 0) {
                     weaponCheck = true;
-                } else if(BattleStats.m_weaponsSlots[i].m_slotLocation != 1 && BattleStats.m_weaponsSlots[i].m_slotLocation != 0) {
+                } else if(BattleStats.m_weaponsSlots[i].m_slotLocation != (int)SlotLocation.LEFT_ARM && BattleStats.m_weaponsSlots[i].m_slotLocation != (int)SlotLocation.RIGHT_ARM) {
                     weaponCheck = true;
                 }
 

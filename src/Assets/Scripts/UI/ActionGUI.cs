@@ -774,13 +774,13 @@ public class ActionGUI : MonoBehaviour {
 				boxText = "Weapon used!";
 				isNotSelectable = true;
 			}			
-			else if(mech.m_weaponsSlots[index].m_slotLocation == 1 
+			else if(mech.m_weaponsSlots[index].m_slotLocation == (int)SlotLocation.LEFT_ARM 
 				&& mech.m_currentArmLeftArmor <= 0)
 			{
 				boxText = "Destroyed!";
 				isNotSelectable = true;
 			}
-			else if(mech.m_weaponsSlots[index].m_slotLocation == 0 
+			else if(mech.m_weaponsSlots[index].m_slotLocation == (int)SlotLocation.RIGHT_ARM 
 				&& mech.m_currentArmRightArmor <= 0)
 			{
 				boxText = "Destroyed!";
@@ -821,9 +821,9 @@ public class ActionGUI : MonoBehaviour {
 			Color color = new Color(200.0f, 0.0f, 200.0f);
 			
 			// Mark types
-			if(mech.m_weaponsSlots[index].m_slotType != 0
-				&& mech.m_weaponsSlots[index].m_slotType != 6
-				&& mech.m_weaponsSlots[index].m_slotType != 1)
+			if(mech.m_weaponsSlots[index].m_slotType != (int)SlotType.BALLISTIC
+				&& mech.m_weaponsSlots[index].m_slotType != (int)SlotType.DIRECT
+				&& mech.m_weaponsSlots[index].m_slotType != (int)SlotType.ENERGY)
 			{
 				color = new Color(0.0f, 255.0f, 0.0f);
 			}
@@ -894,7 +894,7 @@ public class ActionGUI : MonoBehaviour {
 				}
 
 
-				string apCost = mech.m_weaponsSlots[index].m_weapon.m_apCost.ToString() + "/"+(mech.m_weaponsSlots[index].m_weapon.m_apCost * 2).ToString();
+				string apCost = mech.m_weaponsSlots[index].m_weapon.m_apCost.ToString() + "/"+(mech.m_weaponsSlots[index].m_weapon.m_apCost * m_aimedShotModifier).ToString();
 				Color col = GUI.color;
 				GUI.color = Color.black;
 				GUI.Label(new Rect(pos.x + 50, pos.y + 108, 50, 30), apCost);
@@ -963,9 +963,9 @@ public class ActionGUI : MonoBehaviour {
 	
 	bool OnRange(MechStatsBattle mech, int index)
 	{
-		if(m_weaponSlots[index].m_slotLocation == 1 
+		if(m_weaponSlots[index].m_slotLocation == (int)SlotLocation.LEFT_ARM 
 			&& mech.m_currentArmLeftArmor <= 0
-				|| (m_weaponSlots[index].m_slotLocation == 0 
+				|| (m_weaponSlots[index].m_slotLocation == (int)SlotLocation.RIGHT_ARM 
 					&& mech.m_currentArmRightArmor <= 0))
 			return false;
 		
